@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.UserInterface.CSI.View
+{
+    public partial class DirectConnectPageView : UserControl
+    {
+        public DirectConnectPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Caliburn.PresentationFramework;
+using Caliburn.PresentationFramework.ApplicationModel;
+using IXVEVO.UserInterface.CSI.ViewModel;
+
+namespace IXVEVO.UserInterface.CSI.View
+{
+    /// <summary>
+    /// Interaction logic for DisconnectEthernetPageView.xaml
+    /// </summary>
+    public partial class DisconnectEthernetPageView : UserControl
+    {
+        /// <summary>
+        /// View constructor. View is populated via XAML file.
+        /// </summary>
+        public DisconnectEthernetPageView()
+        {
+            // InitializeComponent creates the DisconnectEthernet image. The class adds no
+            // behaviour beyond the XAML content.
+            InitializeComponent();
+        }
+    }
+}

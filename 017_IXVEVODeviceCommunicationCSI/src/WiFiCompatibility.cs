@@ -1,0 +1,18 @@
+namespace IXVEVO.DeviceCommunication.CSI
+{
+    /// <summary>
+    /// WiFiCompatibility Enum.
+    /// </summary>
+    public enum WiFiCompatibility
+    {
+        /// <summary>
+        /// UnSupported.
+        /// </summary>
+        UnSupported,
+
+        /// <summary>
+        /// Supported.
+        /// </summary>
+        Supported
+    }  
+}

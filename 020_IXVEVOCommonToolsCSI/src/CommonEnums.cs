@@ -1,0 +1,221 @@
+using System;
+
+namespace IXVEVO.CommonTools.CSI
+{
+    #region General Enums
+    public enum ErrorClassificationType { Warning = 0, Error }
+    
+    /// <summary>
+    /// Values are fixed explicitly, so reordering members does not change their numbers.
+    /// </summary>
+    public enum MSIReturnStatusType { Success = 0, Error = 1, RebootRequired = 2 }
+    
+    /// <summary>
+    /// Members without explicit values are numbered by position, so inserting one in the middle
+    /// shifts every later value.
+    /// </summary>
+    public enum SIReturnCode { Success = 0, Failure, SyntaxError, GeneralError }
+    public enum ReturnStatusType { Unknown = 0, NotStarted, Started, FinishedSuccess, FinishedFailError, FinishedFailWarning, Canceled }
+    public enum FeatureType { Executable = 0, Installable, Disabled };
+    
+    /// <summary>
+    /// Each named member is a single bit, so a state can hold several at once. Zero means no bit is
+    /// set, and bits 0x08 and 0x10 are not assigned.
+    /// </summary>
+    [Flags]
+    public enum ConnectionStatusType : long
+    {
+        Zero = 0x00000000,
+        NotInitialized = 0x00000001,
+        WSOWSelected = 0x00000002,
+        USBSOW = 0x00000004,
+        USBSOWDeviceConnected = 0x00000020,
+        USBSOWDeviceDoesNotHaveWireless = 0x00000040,
+        USBSOWDeviceAssociated = 0x00000080,
+        USBSOWAssociationFail = 0x00000100,
+        USBSOWIPAddressFail = 0x00000200,
+        USBSOWConfiguringProduct = 0x00000400,
+        WiredOrUSB = 0x00000800,
+        USBWaitingForUserDisconnect = 0x00001000,
+    };
+
+    public enum DeviceDiscoveryType { IPv4Address = 0, IPv6Address, Hostname, HardwareAddress, All };
+
+    public enum OptInModelType { NoOptIn, ClientSoftwareOptIn, EwsOptIn, Declined };
+
+    public enum SdiSdkLoggingLevel { NoLogging = 0, ReleaseLogging = 1, DebugLogging = 2 };
+
+    public enum StatusEventType
+    {
+        GeneralEvent,
+        SystemCheck,
+        PrepareToInstall,
+        PnPConnectStart,
+        PnPConnectComplete,
+        PnPDisconnect,
+        GetEnableDiscoveryPermission,
+        NetworkConnection,
+        Install,
+        FinishInstall,
+        PostInstall,
+        Cleanup,
+        Uninstall,
+        WirelessConnection,
+        WsowSearchProgress,
+        WsowComplete
+    };
+
+    public enum PDUEngineActionType
+    {
+        CopyFiles = 0,
+        DeleteFiles,
+        CreateARP,
+        DeleteARP,
+        CreateShortcut,
+        DeleteShortcut,
+        DIFx,
+        PrintUI,
+        NetScan,
+        NetPrint,
+        MSIExec,
+        InstallToolbarCheck,
+        Service,
+        ProcessStart,
+        ShellExecute,
+        Custom,
+        Test,
+    };
+    #endregion
+
+    public enum SystemCheckClassificationType
+    {
+        SystemEnvirnoment = 0,
+        HardDisk,
+        CPU,
+        Memory,
+        Display,
+        USB,
+        Network,
+        SoftwareCompatibility
+    };
+
+    public enum SystemArchitectureType { ThirtyTwoBit = 0, SixtyFourBit,
+        UnsupportedError };
+    
+    public enum DeviceConnectionType { NotConnected = 0, Usb, WiredNetwork,
+        WirelessNetwork }
+    
+    public enum ShortcutDestinationType { Startup = 0, ProgramsHp, ProgramsHpCsi,
+        Desktop, StartMenu, DesktopHpCsi }
+    
+    public enum HPLocalizationLanguageType
+    {
+        /// <summary>
+        /// Arabic is 0 and each later member takes the next number by position. Insert new
+        /// languages before Unsupported to keep the existing values.
+        /// </summary>
+        [HPLocalizationLanguageTypeAttr(1025, "ar", "arww")]Arabic = 0,
+        [HPLocalizationLanguageTypeAttr(1026, "bg", "bgww")]Bulgarian,
+        [HPLocalizationLanguageTypeAttr(1027, "ca", "caww")]Catalan,
+        [HPLocalizationLanguageTypeAttr(2052, "cn", "zhcn")]ChineseSimplified,
+        [HPLocalizationLanguageTypeAttr(1028, "tw", "zhtw")]ChineseTraditional,
+        [HPLocalizationLanguageTypeAttr(1050, "hr", "hrww")]Croatian,
+        [HPLocalizationLanguageTypeAttr(1029, "cs", "csww")]Czech,
+        [HPLocalizationLanguageTypeAttr(1030, "da", "daww")]Danish,
+        [HPLocalizationLanguageTypeAttr(1043, "nl", "nlww")]Dutch,
+        [HPLocalizationLanguageTypeAttr(1033, "en", "enww")]English,
+        [HPLocalizationLanguageTypeAttr(1061, "et", "etww")]Estonian,
+        [HPLocalizationLanguageTypeAttr(1035, "fi", "fiww")]Finnish,
+        [HPLocalizationLanguageTypeAttr(1036, "fr", "frww")]French,
+        [HPLocalizationLanguageTypeAttr(1031, "de", "deww")]German,
+        [HPLocalizationLanguageTypeAttr(1032, "el", "elww")]Greek,
+        [HPLocalizationLanguageTypeAttr(1037, "he", "heww")]Hebrew,
+        [HPLocalizationLanguageTypeAttr(1038, "hu", "huww")]Hungarian,
+        [HPLocalizationLanguageTypeAttr(1057, "id", "idww")]Indonesian,
+        [HPLocalizationLanguageTypeAttr(1040, "it", "itww")]Italian,
+        [HPLocalizationLanguageTypeAttr(1041, "ja", "jaww")]Japanese,
+        [HPLocalizationLanguageTypeAttr(1087, "ka", "kaww")]Kazakh,
+        [HPLocalizationLanguageTypeAttr(1042, "ko", "koww")]Korean,
+        [HPLocalizationLanguageTypeAttr(1062, "lv", "lvww")]Latvian,
+        [HPLocalizationLanguageTypeAttr(1063, "lt", "ltww")]Lithuanian,
+        [HPLocalizationLanguageTypeAttr(1044, "no", "noww")]Norwegian,
+        [HPLocalizationLanguageTypeAttr(1045, "pl", "plww")]Polish,
+        [HPLocalizationLanguageTypeAttr(1046, "pt", "arww")]Portuguese,
+        [HPLocalizationLanguageTypeAttr(1048, "ro", "roww")]Romanian,
+        [HPLocalizationLanguageTypeAttr(1049, "ru", "ruww")]Russian,
+        [HPLocalizationLanguageTypeAttr(3098, "sr", "srww")]Serbian,
+        [HPLocalizationLanguageTypeAttr(1051, "sk", "skww")]Slovak,
+        [HPLocalizationLanguageTypeAttr(1060, "sl", "slww")]Slovenian,
+        [HPLocalizationLanguageTypeAttr(1034, "es", "esww")]Spanish,
+        [HPLocalizationLanguageTypeAttr(1053, "sv", "svww")]Swedish,
+        [HPLocalizationLanguageTypeAttr(1054, "th", "thww")]Thai,
+        [HPLocalizationLanguageTypeAttr(1055, "tr", "trww")]Turkish,
+        [HPLocalizationLanguageTypeAttr(1058, "uk", "ukww")]Ukrainian,
+        [HPLocalizationLanguageTypeAttr(1066, "vi", "viww")]Vietnamese,
+        /// <summary>
+        /// Unsupported repeats the English attribute values, so it carries the same codes as
+        /// English.
+        /// </summary>
+        [HPLocalizationLanguageTypeAttr(1033, "en", "enww")]Unsupported
+    };
+    
+    public enum PostInstallExecutableType
+    {
+        SetAsDefault = 0,
+        PrintTestPage,
+        RegisterProduct,
+        UpdateFirmware,
+        FaxSetupWizard,
+    };
+    
+    public enum LaunchActionItemType
+    {
+        URL = 0,
+        File,
+        Command,
+    };
+    
+    #region LogLevelType
+    
+    /// <summary>
+    /// Unknown is 0 and the named categories run without gaps from 50 to 71. A new category would
+    /// take 72.
+    /// </summary>
+    public enum LogCat
+    {
+        Unknown = 0,
+        InstallManager = 50,
+        InstallTools = 51,
+        InstallerConfig = 52,
+        UserInterface = 53,
+        PDUManager = 54,
+        PDUEngine = 55,
+        ConnectionManager = 56,
+        USBConnection = 57,
+        NetworkConnection = 58,
+        WirelessConnection = 59,
+        InstallerParams = 60,
+        AppStart = 61,
+        ProcessStart = 62,
+        FileManipulator = 63,
+        RegistryManipulator = 64,
+        SilentUI = 65,
+        Test = 66,
+        DeviceCommunication = 67,
+        Localization = 68,
+        WirelessMarshaller = 69,
+        DeviceQuery = 70,
+        SWChooser = 71
+    }
+
+    /// <summary>
+    /// The verbosity steps are 10, 15 and 20, leaving room for levels in between.
+    /// </summary>
+    public enum LogVerb
+    {
+        Low = 0x0a,
+        Medium = 0x0f,
+        High = 0x14
+    }
+    #endregion
+}
