@@ -8,14 +8,23 @@ namespace IXVEVO.CommonTools.CSI
     /// <summary>
     /// Values are fixed explicitly, so reordering members does not change their numbers.
     /// </summary>
-    public enum MSIReturnStatusType { Success = 0, Error = 1, RebootRequired = 2 }
+    public enum MSIReturnStatusType { Success = 0, Error = 1, RebootRequired = 2,
+        Reboot = RebootRequired }
     
     /// <summary>
     /// Members without explicit values are numbered by position, so inserting one in the middle
     /// shifts every later value.
     /// </summary>
     public enum SIReturnCode { Success = 0, Failure, SyntaxError, GeneralError }
-    public enum ReturnStatusType { Unknown = 0, NotStarted, Started, FinishedSuccess, FinishedFailError, FinishedFailWarning, Canceled }
+    public enum ReturnStatusType { Unknown = 0, NotStarted, Started, FinishedSuccess, FinishedFailError, FinishedFailWarning, Canceled,
+        UNKNOWN = Unknown, UnknownReturn = Unknown, Invalid = Unknown,
+        NOT_STARTED = NotStarted,
+        INCOMPLETE = Started,
+        SUCCESS = FinishedSuccess, Success = FinishedSuccess, Successful = FinishedSuccess, GoodStatus = FinishedSuccess,
+        FinishSuccess = FinishedSuccess, OK = FinishedSuccess, COMPLETE = FinishedSuccess,
+        FAILURE = FinishedFailError, Failure = FinishedFailError, FAILED = FinishedFailError, Error = FinishedFailError,
+        GENERAL_ERROR = FinishedFailError, BadStatus = FinishedFailError, UnknownError = FinishedFailError,
+        Warning = FinishedFailWarning }
     public enum FeatureType { Executable = 0, Installable, Disabled };
     
     /// <summary>
@@ -41,7 +50,8 @@ namespace IXVEVO.CommonTools.CSI
 
     public enum DeviceDiscoveryType { IPv4Address = 0, IPv6Address, Hostname, HardwareAddress, All };
 
-    public enum OptInModelType { NoOptIn, ClientSoftwareOptIn, EwsOptIn, Declined };
+    public enum OptInModelType { NoOptIn, ClientSoftwareOptIn, EwsOptIn, Declined,
+        OptIn, OptOut, None = NoOptIn };
 
     public enum SdiSdkLoggingLevel { NoLogging = 0, ReleaseLogging = 1, DebugLogging = 2 };
 
@@ -84,6 +94,12 @@ namespace IXVEVO.CommonTools.CSI
         ShellExecute,
         Custom,
         Test,
+        COPYFILES = CopyFiles, DELETEFILES = DeleteFiles,
+        CREATEARP = CreateARP, UpdateKeyInARP = CreateARP, DELETEARP = DeleteARP, DeleteKeyInARP = DeleteARP,
+        CREATESHORTCUT = CreateShortcut, CreateSysShortcut = CreateShortcut,
+        DELETESHORTCUT = DeleteShortcut, DeleteSysShortcut = DeleteShortcut,
+        MSIEXEC = MSIExec, TOOLBARCHECK = InstallToolbarCheck, SERVICE = Service, ModifyService = Service,
+        CREATEPROCESS = ProcessStart, CustomAction = Custom, TEST = Test, TestAction = Test,
     };
     #endregion
 
@@ -100,13 +116,24 @@ namespace IXVEVO.CommonTools.CSI
     };
 
     public enum SystemArchitectureType { ThirtyTwoBit = 0, SixtyFourBit,
-        UnsupportedError };
+        UnsupportedError,
+        ARCH32BIT = ThirtyTwoBit, ARCH64BIT = SixtyFourBit, ARCHUNKNOWN = UnsupportedError };
     
     public enum DeviceConnectionType { NotConnected = 0, Usb, WiredNetwork,
-        WirelessNetwork }
+        WirelessNetwork,
+        NOCONNECTION = NotConnected, None = NotConnected, Unknown = NotConnected,
+        USB = Usb, DirectUSB = Usb,
+        WIREDNETWORK = WiredNetwork, NetworkWired = WiredNetwork, Network = WiredNetwork, NETWORK = WiredNetwork,
+        WIRELESSNETWORK = WirelessNetwork, NetworkWireless = WirelessNetwork, Wireless = WirelessNetwork }
     
     public enum ShortcutDestinationType { Startup = 0, ProgramsHp, ProgramsHpCsi,
-        Desktop, StartMenu, DesktopHpCsi }
+        Desktop, StartMenu, DesktopHpCsi,
+        STARTUP = Startup, AllUsersStartup = Startup,
+        PROGRAMSHP = ProgramsHp, AllUsersProgramFolder = ProgramsHp,
+        PROGRAMSHPCSI = ProgramsHpCsi, AllUsersProgramGroup = ProgramsHpCsi,
+        DESKTOP = Desktop, AllUsersDesktop = Desktop,
+        STARTMENU = StartMenu, AllUsersStartMenu = StartMenu,
+        DESKTOPHPCSI = DesktopHpCsi, AllUsersDesktopFolder = DesktopHpCsi }
     
     public enum HPLocalizationLanguageType
     {
@@ -156,7 +183,16 @@ namespace IXVEVO.CommonTools.CSI
         /// Unsupported repeats the English attribute values, so it carries the same codes as
         /// English.
         /// </summary>
-        [HPLocalizationLanguageTypeAttr(1033, "en", "enww")]Unsupported
+        [HPLocalizationLanguageTypeAttr(1033, "en", "enww")]Unsupported,
+        ARABIC = Arabic, BULGARIAN = Bulgarian, CATALAN = Catalan, CHINESESIMPLIFIED = ChineseSimplified,
+        CHINESETRADITIONAL = ChineseTraditional, CROATIAN = Croatian, CZECH = Czech, DANISH = Danish,
+        DUTCH = Dutch, ENGLISH = English, ESTONIAN = Estonian, FINNISH = Finnish, FRENCH = French,
+        GERMAN = German, GREEK = Greek, HEBREW = Hebrew, HUNGARIAN = Hungarian, INDONESIAN = Indonesian,
+        ITALIAN = Italian, JAPANESE = Japanese, KAZAKH = Kazakh, KOREAN = Korean, LATVIAN = Latvian,
+        LITHUANIAN = Lithuanian, NORWEGIAN = Norwegian, POLISH = Polish, PORTUGUESE = Portuguese,
+        ROMANIAN = Romanian, RUSSIAN = Russian, SERBIAN = Serbian, SLOVAK = Slovak, SLOVENIAN = Slovenian,
+        SPANISH = Spanish, SWEDISH = Swedish, THAI = Thai, TURKISH = Turkish, UKRAINIAN = Ukrainian,
+        VIETNAMESE = Vietnamese,
     };
     
     public enum PostInstallExecutableType
@@ -205,7 +241,27 @@ namespace IXVEVO.CommonTools.CSI
         Localization = 68,
         WirelessMarshaller = 69,
         DeviceQuery = 70,
-        SWChooser = 71
+        SWChooser = 71,
+        PostInstall = 72,
+        PostInstallApp = PostInstall, PostInstallManager = PostInstall,
+        Default = Unknown, Unclassified = Unknown, Error = Unknown,
+        InstallerFlow = InstallManager, Install = InstallManager, Installation = InstallManager, INSTALLER = InstallManager,
+        SystemChecks = InstallTools,
+        InstallConfig = InstallerConfig, InstallData = InstallerConfig, Parsing = InstallerConfig,
+        UI = UserInterface, HPBCSIUI = UserInterface, UserInterfaceModel = UserInterface, UserInterfaceView = UserInterface,
+        PDU = PDUManager, PDUObjects = PDUManager,
+        PDUObject = PDUEngine, PDUENGINE = PDUEngine, PDUTools = PDUEngine, PDUPrintDriver = PDUEngine,
+        PrintUIDLLCommand = PDUEngine, SETUP = PDUEngine,
+        Connect = ConnectionManager, Delegate = ConnectionManager,
+        USB = USBConnection, PnP = USBConnection, Event = USBConnection,
+        Network = NetworkConnection,
+        ConnectWireless = WirelessConnection, WSODIntegration = WirelessConnection,
+        SYSTEM = AppStart, LIFECYCLE = AppStart, Application = AppStart,
+        DeviceComm = DeviceCommunication, DevCom = DeviceCommunication, JCL = DeviceCommunication,
+        RCM = DeviceCommunication, Wireless = DeviceCommunication,
+        BootCulture = Localization,
+        SILENTINSTALL = SilentUI,
+        WebLink = SWChooser
     }
 
     /// <summary>
@@ -215,7 +271,10 @@ namespace IXVEVO.CommonTools.CSI
     {
         Low = 0x0a,
         Medium = 0x0f,
-        High = 0x14
+        High = 0x14,
+        Informational = Low, LogVerboseImportant = Low, TraceAndWriteToFile = Low,
+        Procedure = Medium, Entry = Medium, Result = Medium, Starts = Medium,
+        Debug = High, Verbose = High, ExhaustiveDebuggingInformation = High
     }
     #endregion
 }

@@ -2,6 +2,7 @@ using System;
 
 namespace IXVEVO.CommonTools.CSI
 {
+#if CONNECTION_STATUS_FLAGS_INT
     /// <summary>
     /// Supports a bitwise operand {&}. 
     /// 
@@ -35,6 +36,7 @@ namespace IXVEVO.CommonTools.CSI
         /// </summary>
         Connecting = 8
     }
+#endif
 
     /// <summary>
     /// Supports a bitwise operand {&}. 

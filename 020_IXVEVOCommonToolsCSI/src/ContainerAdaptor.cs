@@ -1,7 +1,8 @@
 using System;
 using Caliburn.Core;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
+using Unity.Lifetime;
 using System.Collections.Generic;
 
 

@@ -31,6 +31,12 @@ namespace IXVEVO.CommonTools.CSI
     const string ErrorPolicy = "Error";
     const string WarningPolicy = "Warning";
 
+    // Install-report and perf-report lines carry their own category and prefix
+    const string InstallReportCategory = "InstallReport";
+    const string InstallReportPrefix = "InstallReport: ";
+    const string PerfReportCategory = "PerfReport";
+    const string PerfReportPrefix = "PerfReport: ";
+
     /// <summary>
     /// Milliseconds since local midnight, set on the first perf call; perf marks are relative to
     /// it.
@@ -184,6 +190,32 @@ namespace IXVEVO.CommonTools.CSI
         .Append(currentTimeMS - (measureFromTimeMS))
         .Append(" ms  ");
       Logger.Write((sbTimeElapsed.ToString()), category.ToString(), DefaultPriority, DefaultEventId, System.Diagnostics.TraceEventType.Information);
+    }
+
+    public void InstallReportInfo(string message)
+    {
+      Logger.Write(InstallReportPrefix + message, InstallReportCategory, DefaultPriority, DefaultEventId, TraceEventType.Information);
+    }
+
+    public void InstallReportError(string message)
+    {
+      Logger.Write(InstallReportPrefix + message, InstallReportCategory, DefaultPriority, DefaultEventId, TraceEventType.Error);
+    }
+
+    public void PerfReportTrace(string message, bool includeInActiveInstallTime)
+    {
+      if (!m_isPerfLogStarted)
+      {
+        InitPerfLog();
+      }
+
+      StringBuilder sb = new StringBuilder(PerfReportPrefix)
+        .Append(message)
+        .Append("   ~PerfLogMark:  ")
+        .Append(DateTimeToMS(DateTime.Now) - this.m_perfLogStartTimeMS)
+        .Append(" ms  ActiveInstallTime=")
+        .Append(includeInActiveInstallTime);
+      Logger.Write(sb.ToString(), PerfReportCategory, DefaultPriority, DefaultEventId, TraceEventType.Information);
     }
 
     string GetClassMethodName()

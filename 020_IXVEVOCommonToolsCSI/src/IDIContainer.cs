@@ -1,5 +1,6 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 
 namespace IXVEVO.CommonTools.CSI
 {

@@ -17,7 +17,9 @@ namespace IXVEVO.CommonTools.CSI
         /// Call Initialize before reading options. Options given to OverRideFromCmdLine take
         /// precedence over values already loaded, whether from the XML file or elsewhere.
         /// </summary>
-        void Initialize(bool useXmlParamsFile);
+        void Initialize(bool useXmlParamsFile = true);
+        bool IsInitialized { get; }
+        Dictionary<string, string> GetInstallOptions();
 
         string GetUsage{get;}
 

@@ -22,6 +22,7 @@ namespace IXVEVO.CommonTools.CSI
         /// verbosity uses the LogVerb steps: Low 10, Medium 15, High 20.
         /// </summary>
         void LogVerbose(string message, LogCat category, LogVerb verbosity);
+        void LogPerfMark(string message, LogCat category);
 
         //perf report
         void InstallReportInfo(string message);

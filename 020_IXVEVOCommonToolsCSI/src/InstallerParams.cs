@@ -144,7 +144,9 @@ namespace IXVEVO.CommonTools.CSI
 			return string.Empty;
         }
 
-		private Dictionary<string, string> GetInstallOptions()
+		public bool IsInitialized { get { return m_isInitialized; } }
+
+		public Dictionary<string, string> GetInstallOptions()
 		{
 			var installParams = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			foreach (KeyValuePair<string, CommandFlag> keyValuePair in m_flagDict)

@@ -1,0 +1,12 @@
+// Stand-in for the vendor's Com.HP.App.HPTools.Registry. The code only registers
+// IRegistry -> RegistryImpl (005 DIContainerInitializer) and calls no member, so none is written.
+namespace Com.HP.App.HPTools.Registry
+{
+    public interface IRegistry
+    {
+    }
+
+    public class RegistryImpl : IRegistry
+    {
+    }
+}
