@@ -1,0 +1,55 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using IXVEVO.App.CSI;
+using IXVEVO.CommonTools.CSI;
+
+namespace IXVEVO.Tests
+{
+    /// <summary>
+    /// The installer as the start on this machine builds it. AppStartImpl takes the installer's
+    /// single-instance mutex, so one test process builds its container once; runs with their own
+    /// command line start the installer as a separate process.
+    /// </summary>
+    static class TestHost
+    {
+        static readonly Lazy<DIContainer> s_container = new Lazy<DIContainer>(() =>
+        {
+            var entry = new AppStartImpl();
+            entry.ContainerInitializers.Add(new WindowsHost.WindowsHostInitializer());
+            return entry.ProductionInitialize(new string[0]);
+        });
+
+        public static DIContainer Container { get { return s_container.Value; } }
+
+        /// <summary>A fresh state folder for the stand-in PC, set for this process and its children.</summary>
+        public static string NewHostState()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "ixvevo-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable(WindowsHost.HostState.Variable, folder);
+            return folder;
+        }
+
+        /// <summary>Runs InstallerStart.exe with the arguments under Mono and returns its exit code.</summary>
+        public static int RunInstaller(params string[] args)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            var psi = new ProcessStartInfo("mono", "InstallerStart.exe " + string.Join(" ", args))
+            {
+                WorkingDirectory = dir,
+                UseShellExecute = false,
+            };
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = Process.Start(psi))
+            {
+                if (!process.WaitForExit(300000))
+                {
+                    process.Kill();
+                    throw new TimeoutException("InstallerStart " + string.Join(" ", args));
+                }
+                return process.ExitCode;
+            }
+        }
+    }
+}
