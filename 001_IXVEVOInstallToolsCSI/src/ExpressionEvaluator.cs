@@ -187,8 +187,8 @@ namespace IXVEVO.InstallTools.CSI
                 // After all tokens are read, the top of the stack holds the built expression. Any
                 // "!" or "(" left beneath it is folded in or dropped here.
                 BooleanExpression result = stack.Pop() as BooleanExpression;
-                // Only "!" and "(" are expected to remain below the result. Any other leftover
-                // item would be neither popped nor matched, so the loop would not end.
+                // Only "!" and "(" may remain below the result. Anything else, such as the left
+                // operand of a trailing operator, makes the expression invalid.
                 while (Stack.Count > 0)
                 {
                     if ((Stack.Peek() as string) == "!")
@@ -201,6 +201,8 @@ namespace IXVEVO.InstallTools.CSI
                     {
                         Stack.Pop();  // Pop the open-paren
                     }
+                    else
+                        throw new ApplicationException("Invalid expression");
                 }
 
                 return result;
@@ -314,8 +316,19 @@ namespace IXVEVO.InstallTools.CSI
                 return new SecondState(parser);
             }
 
+            /// <summary>
+            /// ")" ends the innermost group: pending "!" markers are applied to its value, its "("
+            /// is removed, and the value is combined with the "!" and operator before the group.
+            /// </summary>
             public override BooleanState ProcessClose()
             {
+                SecondState reducer = new SecondState(parser);
+                reducer.CollapseStack();
+                BooleanExpression exp = parser.Stack.Pop() as BooleanExpression;
+                if ((parser.Stack.Count > 0) && ((parser.Stack.Peek() as string) == "("))
+                    parser.Stack.Pop();
+                parser.Stack.Push(exp);
+                reducer.CollapseStack();
                 return this;
             }
 
@@ -366,9 +379,10 @@ namespace IXVEVO.InstallTools.CSI
             /// This expects the stack, from the top, as right operand, optional "!" markers,
             /// operator, left operand, optional "!" and "(" markers. It recurses until it reaches
             /// an open paren or the bottom of the stack, so "a and b or c" nests left to right as
-            /// ((a and b) or c), with no precedence between and and or.
+            /// ((a and b) or c), with no precedence between and and or. An operand with no
+            /// operator below it only gets its "!" markers.
             /// </summary>
-            private void CollapseStack()
+            internal void CollapseStack()
             {
                 object obj2 = parser.Stack.Pop();
                 BooleanExpression exp2 = obj2 as BooleanExpression;
@@ -376,13 +390,17 @@ namespace IXVEVO.InstallTools.CSI
                 {
                     exp2 = new VariableBooleanExpression(obj2 as string);
                 }
-                // This loop has no Count check, which relies on the operator and left operand
-                // always lying below the right operand.
-                while ((parser.Stack.Peek() as string) == "!")
+                while ((parser.Stack.Count > 0) && ((parser.Stack.Peek() as string) == "!"))
                 {
                     parser.Stack.Pop();
                     BooleanExpression op2 = exp2;
                     exp2 = new NotBooleanExpression(op2);
+                }
+
+                if ((parser.Stack.Count == 0) || ((parser.Stack.Peek() as string) == "("))
+                {
+                    parser.Stack.Push(exp2);
+                    return;
                 }
 
                 string op = parser.Stack.Pop() as string;
@@ -398,11 +416,6 @@ namespace IXVEVO.InstallTools.CSI
                     BooleanExpression op1 = exp1;
                     exp1 = new NotBooleanExpression(op1);
                 }
-
-                // A single "(" directly under the left operand is treated as the group's open
-                // paren and removed here. ")" tokens themselves push nothing.
-                if ((parser.Stack.Count > 0) && ((parser.Stack.Peek() as string) == "("))
-                    parser.Stack.Pop();
 
                 BooleanExpression nextExpression = null;
                 if (op == "and")

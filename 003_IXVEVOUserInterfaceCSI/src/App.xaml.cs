@@ -21,7 +21,7 @@ namespace IXVEVO.UserInterface.CSI
         private readonly ILogger m_logger;
         private readonly IInstallManager m_installManager;
         private readonly IInstallOptions m_options;
-        public static Microsoft.Practices.ServiceLocation.IServiceLocator m_serviceLocator;
+        public static CommonServiceLocator.IServiceLocator m_serviceLocator;
         private IProcessStart m_processStart;
         private CSIView m_csiView;
         public App(ILogger logger, IInstallManager installManager, IInstallOptions options, IProcessStart processStart)

@@ -338,6 +338,7 @@ namespace IXVEVO.ConnectManager.CSI
                     case DeviceDiscoveryType.TypeIP:
                     // Smart discovery uses the same IP lookup as TypeIP.
                     case DeviceDiscoveryType.TypeSmart:
+                    case DeviceDiscoveryType.IPv6Address:
                         sdiReturnCode = m_sdiSdk.DiscoverIP(inputString, null, m_callbackStatus, IntPtr.Zero);
                         
                         break;

@@ -731,12 +731,12 @@ namespace IXVEVO.App.PostInstall
                                         {
                                             AppendSingleParam(sb,
                                                               m_optInDecisionOption,
-                                                              optIn.ToString());
+                                                              optIn == OptInModelType.OptInVAS ? "OptInVAS" : "OptInNoVAS");
                                             item.CommandOptions = sb.ToString();
                                             m_logger.LogInfo("Item.CommandOptions = \"" + item.CommandOptions + "\"", LogCat.PostInstall);
                                             break;
                                         }
-                                    case OptInModelType.NoOptIn:
+                                    case OptInModelType.Declined:
                                         {
                                             m_logger.LogInfo("Item will not be executed since customer declined.", LogCat.PostInstall);
                                             result = false;

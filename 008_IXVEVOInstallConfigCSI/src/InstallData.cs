@@ -43,14 +43,11 @@ namespace IXVEVO.InstallConfig.CSI
 			string tempInstallDataFileName = m_installerConfig.InstallationInfo.InstallDataFileName;
 			string fileExtension = Path.GetExtension(tempInstallDataFileName);
 
-			// The instance ID goes just before the extension, e.g. "InstallData.xml" with ID "42"
-			// becomes "InstallData42.xml". Replace swaps every occurrence of the extension text,
-			// not only the last one. If the name has no extension, fileExtension is empty, and
-			// Replace throws on an empty old value.
+			// The instance ID goes just before the last extension, e.g. "InstallData.xml" with ID
+			// "42" becomes "InstallData42.xml"; a name without extension gets the ID at its end.
 			m_installDataFileName = Path.Combine(tempInstallDataPath,
-												 tempInstallDataFileName.Replace(fileExtension,
-																				 m_installerConfig.ProductInfo.InstanceID +
-																				 fileExtension));
+												 tempInstallDataFileName.Insert(tempInstallDataFileName.Length - fileExtension.Length,
+																				 m_installerConfig.ProductInfo.InstanceID));
 
 			// Defaults used by CreateData when the caller sets none of these properties.
 			WebServicesOptInSelection = OptInModelType.NoOptIn;
@@ -105,7 +102,7 @@ namespace IXVEVO.InstallConfig.CSI
             if (m_readInstallDataXml != null)
             {
                 // The match is case-insensitive, because CreateData writes the enum's ToString
-                // form. Any unrecognised text maps to None.
+                // form. Any other name of the enum is parsed; unrecognised text maps to None.
                 switch(m_readInstallDataXml.LastInstall.ConnectionType.ToUpperInvariant())
                 {
                     case ("USB"):
@@ -115,7 +112,9 @@ namespace IXVEVO.InstallConfig.CSI
                     case ("WIREDNETWORK"):
                         return DeviceConnectionType.WiredNetwork;
                     default:
-                        return DeviceConnectionType.None;
+                        // The written name may be any alias of the value (e.g. "Network").
+                        DeviceConnectionType connectionType;
+                        return Enum.TryParse(m_readInstallDataXml.LastInstall.ConnectionType, true, out connectionType) ? connectionType : DeviceConnectionType.None;
                 }
             }
             throw new ApplicationException("InstallDataXML has not been initialized. Call SetupReadData first.");

@@ -124,6 +124,10 @@ namespace IXVEVO.InstallConfig.CSI
             // GetPathSubstitutedString.
             this.PopulatePathSubstitutionData();
 
+            // Languages are pushed into the localization info here, before any localized file
+            // names are resolved for launch items.
+            this.PopulateSupportedLanguages(m_installerConfigXML);
+
             // Product info must come before installation info. The installation section reads
             // InstanceID for the preload path, and ProductName decides whether the default launch
             // items are created.
@@ -137,10 +141,6 @@ namespace IXVEVO.InstallConfig.CSI
                 Exception ex = new Exception("Product Information section missing in InstallerConfigXML object.");
                 throw ex;
             }
-
-            // Languages are pushed into the localization info here, before any localized file
-            // names are resolved for launch items.
-            this.PopulateSupportedLanguages(m_installerConfigXML);
 
             if (m_installerConfigXML.cfgInstallationInfo != null)
             {

@@ -16,6 +16,7 @@ namespace IXVEVO.InstallConfig.CSI {
         public System.Collections.Generic.List<CommonToolsCSI.SystemCheckConditionItem> BlockCondtions { get { return this.blockConditions; } set { this.blockConditions = value; } }
         public System.Collections.Generic.List<CommonToolsCSI.SystemCheckConditionItem> SupportedConditions { get { return this.supportedConditions; } set { this.supportedConditions = value; } }
         public System.Collections.Generic.List<CommonToolsCSI.SystemCheckConditionItem> MinimumOnlyConditions { get { return this.minimumOnlyConditions; } set { this.minimumOnlyConditions = value; } }
+        public System.Collections.Generic.List<CommonToolsCSI.SystemCheckConditionItem> MinimumOnlyCondtions { get { return this.minimumOnlyConditions; } set { this.minimumOnlyConditions = value; } }
         #endregion
     }
 }

@@ -184,7 +184,7 @@ namespace IXVEVO.PDUObjects.CSI
 		{ 
 			get
 			{
-                m_logger.LogInfo("Querying device data...");
+                m_logger.LogInfo("Querying device data...", LogCat.PDUObject);
                 // Each read queries the device again using PrinterFriendlyName; the result is not
                 // cached.
                 DeviceQueryData myDeviceData = m_deviceQuery.GetDeviceQueryData(PrinterFriendlyName);

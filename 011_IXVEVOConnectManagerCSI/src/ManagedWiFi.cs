@@ -177,7 +177,7 @@ namespace IXVEVO.ConnectManager.CSI
                 var x = NativeWifi.Wlan.WlanGetAvailableNetworkList(m_clientHandle, interfaceGuid, cremHammer, m_reservedIntPtrZero, out ppAvailableNetworkList);
 						// The list is copied into managed structs before the native buffer is
 						// freed on the next line.
-						retval = new WLAN_AVAILABLE_NETWORK_LIST(ppAvailableNetworkList);
+						if (x == ERROR_SUCCESS) retval = new WLAN_AVAILABLE_NETWORK_LIST(ppAvailableNetworkList);
                 NativeWifi.Wlan.WlanFreeMemory(ppAvailableNetworkList);
             }
 
@@ -442,7 +442,7 @@ namespace IXVEVO.ConnectManager.CSI
                                             // subtype, a 1-byte length and that many data bytes.
                                             while (offset < ieDataBlocklength)
                                             {
-                                                int subTypeOffset = System.Runtime.InteropServices.Marshal.SizeOf(IE.elementID) + System.Runtime.InteropServices.Marshal.SizeOf(IE.ieDataBlocklength) + System.Runtime.InteropServices.Marshal.SizeOf(IE.oui.Length) + offset + currentieP.ToInt32() - 1;
+                                                long subTypeOffset = System.Runtime.InteropServices.Marshal.SizeOf(IE.elementID) + System.Runtime.InteropServices.Marshal.SizeOf(IE.ieDataBlocklength) + System.Runtime.InteropServices.Marshal.SizeOf(IE.oui.Length) + offset + currentieP.ToInt64() - 1;
 
                                                 // Needs at least the 2 header bytes of a record
                                                 // before reading them.
@@ -883,7 +883,7 @@ namespace IXVEVO.ConnectManager.CSI
             string _str = "";
             byte[] _byteArr = new byte[len];
 
-            IntPtr _ptr = new IntPtr(unmgdPtr.ToInt32() + ofs);
+            IntPtr _ptr = new IntPtr(unmgdPtr.ToInt64() + ofs);
 
 
             for (int i = 0; i < len; i++)
@@ -1061,7 +1061,7 @@ namespace IXVEVO.ConnectManager.CSI
                 // Entry i starts at 8 + i * 532 after the 8-byte header, so for i = 2 that is
                 // 1072.
                 int sizeOfWlanInterfaceInfos = 532;// sizeof(Guid) + 512 bytes description + 4 bytes state
-                int listHeader = pUnmgdList.ToInt32();
+                long listHeader = pUnmgdList.ToInt64();
                 for (int i = 0; i < NumberOfItems; i++)
                 {
                     IntPtr currListPtr = new IntPtr(listHeader + (i * (sizeOfWlanInterfaceInfos)) + offset);
@@ -1156,7 +1156,7 @@ namespace IXVEVO.ConnectManager.CSI
                 strProfileName = marshalPtrToString(pUnmgdStruct, offset, 256);
                 offset += 512;
                 
-                IntPtr dot11SSIDptr = new IntPtr(pUnmgdStruct.ToInt32() +offset);
+                IntPtr dot11SSIDptr = new IntPtr(pUnmgdStruct.ToInt64() +offset);
                 // The SSID block is 4 bytes of length followed by 32 bytes of data, hence the
                 // 36-byte advance below.
                 dot11Ssid = new DOT11_SSID(ref dot11SSIDptr); // 4 bytes for reporting the length and 32 bytes for the SSID data
@@ -1206,7 +1206,7 @@ namespace IXVEVO.ConnectManager.CSI
             {
                 // The list header is two 4-byte ints, the item count then the index, so the first
                 // entry starts at byte 8.
-                int ptr = pUnmgdNetworkList.ToInt32();
+                long ptr = pUnmgdNetworkList.ToInt64();
                 int offset = 0;
                 NumberOfItems = Marshal.ReadInt32(pUnmgdNetworkList, offset);
                 offset += 4;
@@ -1216,7 +1216,7 @@ namespace IXVEVO.ConnectManager.CSI
                 Networks = new WLAN_AVAILABLE_NETWORK[NumberOfItems];
                 for (int i = 0; i < NumberOfItems; i++)
                 {
-                    IntPtr currListPtr = new IntPtr(pUnmgdNetworkList.ToInt32() + offset);
+                    IntPtr currListPtr = new IntPtr(pUnmgdNetworkList.ToInt64() + offset);
                     Networks[i] = new WLAN_AVAILABLE_NETWORK(currListPtr);
                     // Must equal the byte total walked in WLAN_AVAILABLE_NETWORK(IntPtr), or every
                     // entry after the first is read from the wrong address.

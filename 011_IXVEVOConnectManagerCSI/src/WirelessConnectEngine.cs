@@ -21,7 +21,7 @@ namespace IXVEVO.ConnectManager.CSI
         /// The device is reached at this fixed address once the PC has joined its setup hotspot,
         /// and it sits inside m_deviceApDhcpRange.
         /// </summary>
-        private const string m_magicWsowDeviceIpAddress = "192.168.223.1";
+        private readonly string m_magicWsowDeviceIpAddress = Environment.GetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS") ?? "192.168.223.1";
         private string m_portForDeviceCfg = string.Empty; 
         private const int m_secondsToWaitForConnectedState = 30;
         /// <summary>
@@ -337,7 +337,7 @@ namespace IXVEVO.ConnectManager.CSI
             {
                 case WiFiEncryptionType.None:
                 case WiFiEncryptionType.WEP40:
-                case WiFiEncryptionType.WEP104:
+                case WiFiEncryptionType.WPA_PSK:
                 case WiFiEncryptionType.CCMP:
                     isPersonal = true;
                     break;

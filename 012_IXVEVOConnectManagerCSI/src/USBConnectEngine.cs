@@ -1424,6 +1424,9 @@ namespace IXVEVO.ConnectManager.CSI
         private void ResetMemberVariables()
         {
             m_pnpDidNotComplete = false;
+            IsPnPStarted = false;
+            IsPnPCompleted = false;
+            m_insertedDevice.Clear();
         }
         private void SetStopEventIfPrinterFound()
         {

@@ -10,14 +10,14 @@ namespace IXVEVO.App.SWChooser {
 	{
 		public SWChooserApp( ILogger logger, ISWChooserConfig config, IBonusPackLauncher bpLauncher, IBonusPackWebLauncher bpWebLauncher )
 		{
-			logger.LogInfo( "SWChooserApp() ctor called" );
+			logger.LogInfo( "SWChooserApp() ctor called", LogCat.SWChooser );
 
 			m_logger = logger;
 			m_config = config;
 			m_bpLauncher = bpLauncher;
 			m_bpWebLauncher = bpWebLauncher;
 
-			logger.LogInfo( "SWChooserApp() ctor - found app title = '" + m_config.ProductTitle + "'" );
+			logger.LogInfo( "SWChooserApp() ctor - found app title = '" + m_config.ProductTitle + "'", LogCat.SWChooser );
 		}
 		#region ISWChooserApp Members
 

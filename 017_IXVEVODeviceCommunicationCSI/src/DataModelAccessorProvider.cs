@@ -25,7 +25,7 @@ namespace IXVEVO.DeviceCommunication.CSI
             this.m_logger = logger;
             // Logging happens before the null-check-free assignments, so a null logger throws at
             // once.
-            this.m_logger.LogInfo("Entry.");
+            this.m_logger.LogInfo("Entry.", LogCat.DevCom);
             m_className = this.GetType().Name;
             this.m_diContainer = diContainer;
             this.m_installerConfig = installerConfig;
@@ -42,13 +42,13 @@ namespace IXVEVO.DeviceCommunication.CSI
             IWirelessDataModel dataAccessor = null;
             try
             {
-                m_logger.LogInfo("Entering ResolveWirelessDataAccessor.");
+                m_logger.LogInfo("Entering ResolveWirelessDataAccessor.", LogCat.DevCom);
                 // The class name in the installer configuration is the key the container resolves
                 // by; an empty name is rejected before asking the container.
                 if (!String.IsNullOrEmpty(this.m_installerConfig.CommunicationObjectInfo.ClassName))
                 {
                     dataAccessor = this.m_diContainer.Resolve<IWirelessDataModel>(this.m_installerConfig.CommunicationObjectInfo.ClassName);
-                    m_logger.LogInfo("Exiting ResolveWirelessDataAccessor.");
+                    m_logger.LogInfo("Exiting ResolveWirelessDataAccessor.", LogCat.DevCom);
                 }
                 else
                 {
@@ -62,8 +62,8 @@ namespace IXVEVO.DeviceCommunication.CSI
             {
                 // Only the message is logged; the original exception is not attached to the
                 // ApplicationException, so callers see only the generic text.
-                m_logger.LogError("Exception caught:  " + e.Message);
-                m_logger.LogError("Obtaining data accessor from InstallerConfig.xml file.");
+                m_logger.LogError("Exception caught:  " + e.Message, LogCat.DevCom);
+                m_logger.LogError("Obtaining data accessor from InstallerConfig.xml file.", LogCat.DevCom);
                 // Every failure, whether a missing name, a null configuration or a container
                 // error, reaches callers as ApplicationException.
                 throw new ApplicationException("Unable to Resolve Data Accessor.");

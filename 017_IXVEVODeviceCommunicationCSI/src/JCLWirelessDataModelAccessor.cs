@@ -816,7 +816,7 @@ namespace IXVEVO.DeviceCommunication.CSI
             // The connection is set to USB with the plain port before the lock is requested; the
             // address is switched to the bracketed form only once the lock is held.
             m_ledmObjectManager.DeviceConnectionType = xml.XmlObjectManager.ConnectionType.USBPORT;
-            m_ledmObjectManager.DeviceAddress = m_port;
+            m_ledmObjectManager.DeviceAddress = m_exclusiveUSBPortBackup == string.Empty ? m_port : m_exclusiveUSBPortBackup;
             m_ledmObjectManager.DevicePort = string.Empty;                    
             m_ledmObjectManager.TestFileLocation = string.Empty;   
 

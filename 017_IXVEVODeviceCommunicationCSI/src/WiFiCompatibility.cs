@@ -13,6 +13,8 @@ namespace IXVEVO.DeviceCommunication.CSI
         /// <summary>
         /// Supported.
         /// </summary>
-        Supported
+        Supported,
+
+        NotSupported = UnSupported
     }  
 }

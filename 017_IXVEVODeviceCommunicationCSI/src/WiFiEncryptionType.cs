@@ -24,6 +24,10 @@ namespace IXVEVO.DeviceCommunication.CSI {
         /// <summary>
         /// The numbering is not in order of strength: WPA_PSK is 6, after the enterprise modes.
         /// </summary>
-        WPA_PSK = 6
+        WPA_PSK = 6,
+
+        None = none, WEP40 = WEP, CCMP = WPA2_PSK,
+        WE_None = none, WE_Unknown = Unknown, WPA2 = WPA2_PSK, WPA2PSK = WPA2_PSK,
+        WPAEnterprise = WPA_Enterprise, WPA2Enterprise = WPA2_Enterprise, WPAPSK = WPA_PSK
     }
 }

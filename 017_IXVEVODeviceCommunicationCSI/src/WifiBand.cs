@@ -17,6 +17,7 @@ namespace IXVEVO.DeviceCommunication.CSI
         /// <summary>
         /// Indicates that the band is unknown.
         /// </summary>
-        Unknown
+        Unknown,
+        GHz_2_4 = E24GHz
     }
 }

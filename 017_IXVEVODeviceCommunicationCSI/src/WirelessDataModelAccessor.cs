@@ -470,13 +470,13 @@ namespace IXVEVO.DeviceCommunication.CSI
                     case WiFiEncryptionType.WPA_PSK:
                         deviceCredentials.AccessPointEncryptionType = EncryptionType.WpaPsk;
                         deviceCredentials.AccessPointAuthenticationMode = AuthenticationMode.WpaPsk;
-                        deviceCredentials.AccessPointRsnAuthorization = DeviceCommunication.CSI.WirelessDataModelAccessor.m_rsnAuthorization;
+                        deviceCredentials.AccessPointRsnAuthorization = RsnAuthorization.Psk;
                         deviceCredentials.AccessPointRsnEncryption = DeviceCommunication.CSI.WirelessDataModelAccessor.m_rsnEncryption;
                         break;
                     case WiFiEncryptionType.WPA2_PSK:
                         deviceCredentials.AccessPointEncryptionType = EncryptionType.Wpa2Psk;
                         deviceCredentials.AccessPointAuthenticationMode = AuthenticationMode.WpaPsk;
-                        deviceCredentials.AccessPointRsnAuthorization = DeviceCommunication.CSI.WirelessDataModelAccessor.m_rsnAuthorization;
+                        deviceCredentials.AccessPointRsnAuthorization = RsnAuthorization.Psk;
                         deviceCredentials.AccessPointRsnEncryption = DeviceCommunication.CSI.WirelessDataModelAccessor.m_rsnEncryption;
                         break;
                     case WiFiEncryptionType.WPA_Enterprise:

@@ -8,8 +8,8 @@ using Caliburn.Core.Logging;
 using Caliburn.PresentationFramework.ApplicationModel;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.App.PostInstall.WPFUI.ViewModels;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Caliburn.Unity;
 
 namespace IXVEVO.App.PostInstall.WPFUI

@@ -35,7 +35,7 @@ namespace IXVEVO.ConnectManager.CSI
         /// <summary>
         /// The IP address a device has while it is in Direct Print mode.
         /// </summary>
-        private const string m_magicDirectPrintIpAddress = "192.168.223.1";
+        private readonly string m_magicDirectPrintIpAddress = Environment.GetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS") ?? "192.168.223.1";
 
         /// <summary>
         /// Logger
@@ -1906,7 +1906,7 @@ namespace IXVEVO.ConnectManager.CSI
 
             // convert steps complete into a percentage of progress
             // to avoid going up past 25%
-            var stepPercentComplete = m_percentOfProgressBarToUseForEndPoints * stepsComplete / (numSteps - 1);
+            var stepPercentComplete = m_percentOfProgressBarToUseForEndPoints * stepsComplete / Math.Max(numSteps - 1, 1);
 
             // if we get above 100, cap it at 100
             if (stepPercentComplete > 100)
@@ -1995,6 +1995,7 @@ namespace IXVEVO.ConnectManager.CSI
                 // The field keeps the disposed instance, so a later StartStatusEventUpdateTimer
                 // call sees it as non-null and does not start a new timer.
                 m_statusUpdateTimer.Dispose();
+                m_statusUpdateTimer = null;
                 m_logger.LogInfo("PnP Status Event Timer has been disposed. ", LogCat.PnP);
             }
         }

@@ -17,6 +17,10 @@ namespace IXVEVO.CommonTools.CSI
     /// </summary>
     public enum SIReturnCode { Success = 0, Failure, SyntaxError, GeneralError }
     public enum ReturnStatusType { Unknown = 0, NotStarted, Started, FinishedSuccess, FinishedFailError, FinishedFailWarning, Canceled,
+        GenericInformational,
+        FinishedNoAction, Working = Started, NotCompleted = FinishedFailError,
+        SuccessContinue = FinishedSuccess, InProgress = Started, PENDING_USER_INTERACTION = Started,
+        FinishedFailNotError = FinishedFailWarning, PROMPT_IF_NO_ERROR = FinishedFailWarning, FinishedInstalledReboot = FinishedFailWarning,
         UNKNOWN = Unknown, UnknownReturn = Unknown, Invalid = Unknown,
         NOT_STARTED = NotStarted,
         INCOMPLETE = Started,
@@ -24,7 +28,8 @@ namespace IXVEVO.CommonTools.CSI
         FinishSuccess = FinishedSuccess, OK = FinishedSuccess, COMPLETE = FinishedSuccess,
         FAILURE = FinishedFailError, Failure = FinishedFailError, FAILED = FinishedFailError, Error = FinishedFailError,
         GENERAL_ERROR = FinishedFailError, BadStatus = FinishedFailError, UnknownError = FinishedFailError,
-        Warning = FinishedFailWarning }
+        Warning = FinishedFailWarning,
+        FinishedPartialSuccess = FinishedFailWarning, NoWork = FinishedNoAction }
     public enum FeatureType { Executable = 0, Installable, Disabled };
     
     /// <summary>
@@ -46,12 +51,41 @@ namespace IXVEVO.CommonTools.CSI
         USBSOWConfiguringProduct = 0x00000400,
         WiredOrUSB = 0x00000800,
         USBWaitingForUserDisconnect = 0x00001000,
+        Network = 0x00002000,
+        SelectedWireless = 0x00004000,
+        PreConnectSmartInstall = 0x00008000,
+        WasWireless = 0x00010000,
+        WasDevNotConnected = 0x00020000,
+        StartedPNP = 0x00040000,
+        SmartInstallDevice = 0x00080000,
+        USBDisconnectPageDisplayed = 0x00100000,
+        USB_NEEDS_SWITCH = 0x00200000,
+        USB_MODE_IS_CURRENTLY_SW = 0x00400000,
+        USB_MODE_IS_CURRENTLY_HP = 0x00800000,
+        WIFI_NEEDS_CONFIGURATION = 0x01000000,
+        WirelessRequired = 0x02000000,
+        CS_SC_SWITCH_TO_USBSW = 0x04000000,
+        CS_SC_USBSW_DISCONNECTED = 0x08000000,
+        CS_SC_USBSW_FAILED = 0x10000000,
+        CS_HS_PBC_FORCE_INTERACTIVE = 0x20000000,
+        UsbSOW = USBSOW, UsbSoWConnected = USBSOWDeviceConnected, ConfiguringProduct = USBSOWConfiguringProduct,
+        ASSOCIATED_WITH_THE_REQUESTED_NETWORK = USBSOWDeviceAssociated, WIRELESSCONNECTED = USBSOWDeviceAssociated,
+        WIFI_INVALID_CREDENTIALS = USBSOWAssociationFail, WIFI_IP_DISCOVERY_ERROR = USBSOWIPAddressFail,
+        AttemptingToDisconnect = USBWaitingForUserDisconnect,
+        USBSmartInstallDevice = SmartInstallDevice, SmartInstallDetected = SmartInstallDevice,
     };
 
-    public enum DeviceDiscoveryType { IPv4Address = 0, IPv6Address, Hostname, HardwareAddress, All };
+    public enum DeviceDiscoveryType { IPv4Address = 0, IPv6Address, Hostname, HardwareAddress, All,
+        TypeSmart,
+        TypeIP = IPv4Address, IPv4 = IPv4Address, IP = IPv4Address, IPV4_ADDRESS = IPv4Address, ByIPAddress = IPv4Address, ProbeIPv4 = IPv4Address,
+        IPv6 = IPv6Address, IPV6_ADDRESS = IPv6Address, ProbeIPv6 = IPv6Address,
+        TypeHostName = Hostname, HOSTNAME = Hostname, WINNetBIOS = Hostname, LLMNR = Hostname,
+        TypeMAC = HardwareAddress, MAC = HardwareAddress, MacAddress = HardwareAddress, HARDWARE_ADDRESS = HardwareAddress,
+        TypeAll = All, SNMP = All };
 
     public enum OptInModelType { NoOptIn, ClientSoftwareOptIn, EwsOptIn, Declined,
-        OptIn, OptOut, None = NoOptIn };
+        OptIn, OptOut, None = NoOptIn,
+        Unspecified = NoOptIn, OptInVAS = ClientSoftwareOptIn, OptInNoVAS = EwsOptIn };
 
     public enum SdiSdkLoggingLevel { NoLogging = 0, ReleaseLogging = 1, DebugLogging = 2 };
 
@@ -70,9 +104,17 @@ namespace IXVEVO.CommonTools.CSI
         PostInstall,
         Cleanup,
         Uninstall,
+        PrepareToInstallStarted = PrepareToInstall, InstallStarted = Install, PostInstallStarted = PostInstall,
+        CleanupStarted = Cleanup, UninstallStarted = Uninstall,
         WirelessConnection,
         WsowSearchProgress,
-        WsowComplete
+        WsowComplete,
+        SYSTEM_CHECKS = SystemCheck, CompleteSystemChecks = SystemCheck, PREPARE_TO_INSTALL = PrepareToInstall, CompletePrepareToInstall = PrepareToInstall,
+        NETWORK_DEVICE_DISCOVERY = NetworkConnection, CompleteDeviceDiscovery = NetworkConnection, INSTALL = Install, CompleteInstall = Install,
+        CompleteUninstall = Uninstall, CompletePostInstall = PostInstall, PnPConnect = PnPConnectStart,
+        Complete = PnPConnectComplete, Connect = PnPConnectStart, ConnectModuleStatus = PnPConnectStart,
+        Disconnect = PnPDisconnect, Network = NetworkConnection, NetworkDiscoveryStatus = NetworkConnection,
+        WsowSearchStatus = WsowSearchProgress, WirelessData = WsowSearchProgress, WirelessDataReturn = WsowComplete
     };
 
     public enum PDUEngineActionType
@@ -124,7 +166,8 @@ namespace IXVEVO.CommonTools.CSI
         NOCONNECTION = NotConnected, None = NotConnected, Unknown = NotConnected,
         USB = Usb, DirectUSB = Usb,
         WIREDNETWORK = WiredNetwork, NetworkWired = WiredNetwork, Network = WiredNetwork, NETWORK = WiredNetwork,
-        WIRELESSNETWORK = WirelessNetwork, NetworkWireless = WirelessNetwork, Wireless = WirelessNetwork }
+        WIRELESSNETWORK = WirelessNetwork, NetworkWireless = WirelessNetwork, Wireless = WirelessNetwork,
+        USBNonSmartInstall = Usb, USBWarmSOW = WirelessNetwork }
     
     public enum ShortcutDestinationType { Startup = 0, ProgramsHp, ProgramsHpCsi,
         Desktop, StartMenu, DesktopHpCsi,
@@ -209,6 +252,9 @@ namespace IXVEVO.CommonTools.CSI
         URL = 0,
         File,
         Command,
+        Uri = URL, Executable = File,
+        FileNavigation = URL, LaunchHelpURL = URL, LaunchFile = File, AddDocumentation = File,
+        LaunchProcess = Command, AddInstallAction = Command,
     };
     
     #region LogLevelType

@@ -17,7 +17,7 @@ namespace IXVEVO.CommonTools.CSI
         private Microsoft.Win32.RegistryKey m_registryKey = null;
         private bool m_writeable = false;
 
-        public enum Hive { CurrentConfig, CurrentUser, LocalMachine }
+        public enum Hive { CurrentConfig, CurrentUser, LocalMachine, HKEY_LOCAL_MACHINE = LocalMachine }
 
         public RegistryMarshaller()
         {

@@ -1,10 +1,12 @@
 // Stand-in for the vendor's Com.HP.HPXML.XmlObjectManager: reads a device's XML trees into objects.
-// No device is reachable on this machine: in TESTFILE mode a tree is read from
-// "<TestFileLocation>/<tree name>.xml" with XmlSerializer (this stand-in's own file naming); USBPORT
-// and HOSTNAME requests, and the exclusive USB lock, fail with a "no device connection" response.
+// A tree is "<tree name>.xml" (XmlSerializer, this stand-in's own naming): in TESTFILE mode a file in
+// TestFileLocation, in HOSTNAME mode a GET of http://<DeviceAddress>:<DevicePort>/<tree name>.xml (an
+// address with its own port keeps it); a setting is a PUT of its object there. USBPORT requests and
+// the exclusive USB lock fail with a "no device connection" response (no USB device here).
 using System;
 using System.Collections;
 using System.IO;
+using System.Net;
 using System.Xml.Serialization;
 
 namespace Com.HP.HPXML
@@ -59,6 +61,10 @@ namespace Com.HP.HPXML
             Type type = TreeType(name);
             if (type == null)
                 return SetResponse(404, "Unknown tree " + name);
+            if (DeviceConnectionType == ConnectionType.HOSTNAME)
+            {
+                return Request("GET", name, null, type);
+            }
             if (DeviceConnectionType != ConnectionType.TESTFILE)
             {
                 NoDeviceConnection();
@@ -72,6 +78,46 @@ namespace Com.HP.HPXML
                 object tree = new XmlSerializer(type).Deserialize(stream);
                 SetResponse(200, "OK");
                 return tree;
+            }
+        }
+
+        /// <summary>Sends a setting to the device (HOSTNAME mode); true when the device accepts it.</summary>
+        internal bool SendTreeObject(string name, object tree)
+        {
+            if (DeviceConnectionType != ConnectionType.HOSTNAME)
+                return NoDeviceConnection();
+            Request("PUT", name, tree, null);
+            return CurrentResponseCode == 200;
+        }
+
+        private object Request(string method, string name, object body, Type type)
+        {
+            var address = new Uri("http://" + DeviceAddress);
+            string url = "http://" + address.Host + ":" + (address.IsDefaultPort ? DevicePort : address.Port.ToString()) + "/" + name + ".xml";
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = method;
+            request.Timeout = ConnectionTimeout > 0 ? ConnectionTimeout : 30000;
+            request.Proxy = null;
+            try
+            {
+                if (body != null)
+                {
+                    request.ContentType = "text/xml";
+                    using (var stream = request.GetRequestStream())
+                        new XmlSerializer(body.GetType()).Serialize(stream, body);
+                }
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var stream = response.GetResponseStream())
+                {
+                    object tree = type == null ? null : new XmlSerializer(type).Deserialize(stream);
+                    SetResponse((int)response.StatusCode, response.StatusDescription);
+                    return tree;
+                }
+            }
+            catch (WebException ex)
+            {
+                var response = ex.Response as HttpWebResponse;
+                return SetResponse(response == null ? 503 : (int)response.StatusCode, ex.Message + " (" + url + ")");
             }
         }
 

@@ -73,6 +73,7 @@ namespace NativeWifi
         public enum WlanInterfaceState
         {
             NotReady = 0,
+            Connected = 1,
         }
 
         public enum WlanConnectionMode
@@ -113,12 +114,14 @@ namespace NativeWifi
             public uint numberOfItems;
         }
 
-        /// <summary>WLAN_BSS_ENTRY (360 bytes); only the SSID and the IE block position are read.</summary>
+        /// <summary>WLAN_BSS_ENTRY (360 bytes); only the SSID, the channel frequency (kHz) and the IE block position are read.</summary>
         [StructLayout(LayoutKind.Explicit, Size = 360)]
         public struct WlanBssEntry
         {
             [FieldOffset(0)]
             public Dot11Ssid dot11Ssid;
+            [FieldOffset(92)]
+            public uint chCenterFrequency;
             [FieldOffset(352)]
             public uint ieOffset;
             [FieldOffset(356)]

@@ -11,7 +11,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using IXVEVO.InstallManager.CSI;
 using IXVEVO.CommonTools.CSI;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using IXVEVO.UserInterface.CSI.Localization;
 
 namespace IXVEVO.UserInterface.CSI.View

@@ -10,7 +10,7 @@ using IXVEVO.CommonTypes.CSI;
 using IXVEVO.InstallManager.CSI;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace IXVEVO.UserInterface.CSI.ViewModel
 {

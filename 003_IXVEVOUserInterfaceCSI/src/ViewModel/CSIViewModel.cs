@@ -15,7 +15,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
     using CommonTypes.CSI;
     using InstallManager.CSI;
     using Localization;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Resources;
     using System.Threading.Tasks;
     using System.Windows.Threading;
@@ -132,7 +132,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 ViewModelProcessStart = processStart;
 
                 // Register Resources Manager
-                ResourceManagerService.RegisterManager("Resources", Resources.Resources.ResourceManager, true);
+                ResourceManagerService.RegisterManager("Resources", Resources.ResourceManager, true);
 
                 // Set up the install manager
                 if (InitializeInstallManager())

@@ -548,8 +548,8 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                     WirelessNWNextPage = "PleaseWaitPage";
                     if (InstallManager.ConnectionState.CheckState(ConnectionStatusType.WasWireless))
                     {
-                        // This target name differs from the other page names set here.
-                        WirelessNWNextPage = "PleaseWaitPageViewModel";
+                        // The page name (written "PleaseWaitPageViewModel", which is no page name).
+                        WirelessNWNextPage = "PleaseWaitPage";
                     }
                 }
                 else

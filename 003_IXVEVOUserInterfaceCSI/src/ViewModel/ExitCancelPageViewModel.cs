@@ -8,7 +8,7 @@ using Caliburn.PresentationFramework;
 using Caliburn.PresentationFramework.Actions;
 using Caliburn.PresentationFramework.Screens;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.CommonTypes.CSI;

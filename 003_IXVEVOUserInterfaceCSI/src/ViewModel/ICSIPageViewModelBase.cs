@@ -1,6 +1,6 @@
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.InstallManager.CSI;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.ComponentModel;
 
 namespace IXVEVO.UserInterface.CSI.ViewModel

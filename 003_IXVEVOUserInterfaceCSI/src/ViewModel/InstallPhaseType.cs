@@ -2,7 +2,7 @@ using IXVEVO.CommonTools.CSI;
 using IXVEVO.DeviceComponent.CSI;
 using IXVEVO.InstallManager.CSI;
 using IXVEVO.UserInterface.CSI.Localization;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows;
 
 namespace IXVEVO.UserInterface.CSI.ViewModel

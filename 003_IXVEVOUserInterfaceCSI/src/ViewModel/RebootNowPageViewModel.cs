@@ -1,4 +1,5 @@
 using IXVEVO.CommonTypes.CSI;
+using IXVEVO.CommonTools.CSI;
 
 
 namespace IXVEVO.UserInterface.CSI.ViewModel

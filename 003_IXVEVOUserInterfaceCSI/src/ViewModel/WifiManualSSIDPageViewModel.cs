@@ -263,7 +263,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
             InstallManager.SelectedWifiNetwork.AccessPointSSID = m_textSSID;
             InstallManager.SelectedWifiNetwork.AccessPointEncryptionType = m_wifiSecType;
-            InstallManager.SelectedWifiNetwork.AccessPointPassword = PasswordUserInput;
+            InstallManager.SelectedWifiNetwork.SetPassword(PasswordUserInput);
 
             // only show vsa page once
             if (InstallManager.VsaCodes != null)

@@ -15,7 +15,7 @@ namespace IXVEVO.App.SWChooser.Services {
 			m_config = config;
 			m_processStart = processStart;
 
-			m_logger.LogInfo( "BonusPackLauncher ctor" );
+			m_logger.LogInfo( "BonusPackLauncher ctor", LogCat.SWChooser );
 		}
 
 		/// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using IXVEVO.App.SWChooser.Interfaces;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.InstallConfig.CSI;
-using Microsoft.Practices.Unity;
+using Unity;
 namespace IXVEVO.App.SWChooser.Startup {
 	/// <summary>
 	/// Wires logging, the single-instance mutex, the dependency container and the UI, then starts

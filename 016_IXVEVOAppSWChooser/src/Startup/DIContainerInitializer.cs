@@ -1,5 +1,5 @@
 using IXVEVO.CommonTools.CSI;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 namespace IXVEVO.App.SWChooser.Startup {
     public class DIContainerInitializer : IDIContainerInitializer {
 

@@ -429,7 +429,7 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
 
                             EPrintWebSiteLaunchChecked = true;
 
-                            NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
                         }
                         else
                         {
@@ -440,8 +440,8 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                             EPrintWebSiteLaunchChecked = false;
                             WebRegLaunchChecked = false;
 
-                            NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
-                            NotifyOfPropertyChanged(() => WebRegLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => WebRegLaunchChecked);
                         }                                                
 
                         break;
@@ -459,8 +459,8 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                             // Both notifications are raised because neither setter notifies.
                             EPrintWebSiteLaunchChecked = true;
 
-                            NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
-                            NotifyOfPropertyChanged(() => WebRegLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => WebRegLaunchChecked);
                         }
                         else
                         {
@@ -468,7 +468,7 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
 
                             WebRegLaunchChecked = false;
 
-                            NotifyOfPropertyChanged(() => WebRegLaunchChecked);
+                            this.NotifyOfPropertyChanged(() => WebRegLaunchChecked);
                         }
                         break; // case "WebRegCheckBox":
                 }
@@ -511,7 +511,7 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                 EPrintWebSiteLaunchChecked = true;
                 // Raised from the constructor, before any view is bound; the bound view then reads
                 // the value directly.
-                NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
+                this.NotifyOfPropertyChanged(() => EPrintWebSiteLaunchChecked);
 
                 // NameLoc supplies the label for the checkbox. It is read once, so a later locale
                 // switch does not change this text.
@@ -527,7 +527,7 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                 // By default we want to launch the WebReg web site if this option is available.
 
                 WebRegLaunchChecked = true;
-                NotifyOfPropertyChanged(() => WebRegLaunchChecked);
+                this.NotifyOfPropertyChanged(() => WebRegLaunchChecked);
 
                 // WebReg also defaults to checked, and CloseApp gives it precedence over the
                 // ePrint site.

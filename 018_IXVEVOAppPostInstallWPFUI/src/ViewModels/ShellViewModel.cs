@@ -5,7 +5,7 @@ using IXVEVO.App.PostInstall.WPFUI.Localization;
 using IXVEVO.App.PostInstall.WPFUI.Resources;
 using IXVEVO.App.PostInstall.WPFUI.ViewModels.Interfaces;
 using IXVEVO.CommonTools.CSI;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Linq;
 using System.Windows;
 
@@ -76,7 +76,7 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
             TextFlowDirection = rtl ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
             // The TextFlowDirection setter raises nothing, so the notification here is what makes
             // the view switch between left-to-right and right-to-left.
-            NotifyOfPropertyChanged(() => TextFlowDirection);
+            this.NotifyOfPropertyChanged(() => TextFlowDirection);
 
             m_logger.LogInfo(string.Format("CurrentLocale = {0}", ResourceManagerService.CurrentLocale.Name), LogCat.UserInterfaceView);
             m_logger.LogInfo(string.Format("TextFlowDirection = {0}", TextFlowDirection), LogCat.UserInterfaceView);
@@ -94,8 +94,8 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
             m_overlay = presenter as IPresenter;
 
             // Put the shell in overlay mode
-            NotifyOfPropertyChanged(() => OverlayActive);
-            NotifyOfPropertyChanged(() => Overlay);
+            this.NotifyOfPropertyChanged(() => OverlayActive);
+            this.NotifyOfPropertyChanged(() => Overlay);
 
             // When the overlay shuts down, we respond by setting the shell back to normal mode
             var candidate = presenter as IOverlay;
@@ -119,8 +119,8 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                 m_overlay = null;
 
                 // Put the shell back into normal mode
-                NotifyOfPropertyChanged(() => OverlayActive);
-                NotifyOfPropertyChanged(() => Overlay);
+                this.NotifyOfPropertyChanged(() => OverlayActive);
+                this.NotifyOfPropertyChanged(() => Overlay);
             }
         }
 
@@ -243,9 +243,9 @@ namespace IXVEVO.App.PostInstall.WPFUI.ViewModels
                     ((IOverlay)m_locSwicher).WasShutdown += (sender, e) =>
                     {
                         m_locSwicher = null;
-                        NotifyOfPropertyChanged(() => LocSwitcher);
+                        this.NotifyOfPropertyChanged(() => LocSwitcher);
                     };
-                    NotifyOfPropertyChanged(() => LocSwitcher);
+                    this.NotifyOfPropertyChanged(() => LocSwitcher);
                     break;
 
                 default:

@@ -2,7 +2,7 @@ using IXVEVO.ScrumManager;
 using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.LFP.UserInterface;
-using Microsoft.Practices.Unity;
+using Unity;
 using IXVEVO.App.PostInstall.WPFUI.Localization;
 using System.Windows.Resources;
 using System.Windows.Media.Animation;

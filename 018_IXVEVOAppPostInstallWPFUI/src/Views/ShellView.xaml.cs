@@ -8,7 +8,7 @@ using IXVEVO.LFP.UserInterface;
 using IXVEVO.ScrumManager;
 using IXVEVO.App.PostInstall.WPFUI.Localization;
 using System.Runtime.Remoting.Messaging;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace IXVEVO.App.PostInstall.WPFUI.Views
 {

@@ -16,7 +16,7 @@ namespace Com.HP.App.Device.DeviceSettings
 
     public enum RsnEncryption { AES }
 
-    public enum RsnAuthorization { _8021X }
+    public enum RsnAuthorization { _8021X, Psk }
 
     public enum WEPBitDepth { WEP40, WEP104 }
 

@@ -14,6 +14,11 @@ namespace Com.HP.HPXML.DD.LEDMObjects.IOMgmt
         public WifiNetwork CurrentWifiNetwork { get; set; }
     }
 
+    public class WifiRadio
+    {
+        public bool On { get; set; }
+    }
+
     public class WifiNetworks
     {
         [XmlElement("WifiNetwork")]

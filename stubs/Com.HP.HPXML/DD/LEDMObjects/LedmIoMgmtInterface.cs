@@ -1,6 +1,6 @@
 // Stand-in for the vendor's LEDM IoMgmt mapper (Com.HP.HPXML.DD.LEDMObjects.LEDMMapperObjects): reads
-// the IoMgmt trees through the object manager. Settings (radio on, association) must be sent to a
-// device, which this machine has none of: those calls answer false with a "no device connection" response.
+// the IoMgmt trees through the object manager and sends the settings (radio on, association) to the
+// device as the trees WifiRadio and WifiNetworkAssociation; false when the device does not take them.
 using System.Linq;
 using System.Text;
 using Com.HP.HPXML.DD.LEDMObjects.IOMgmt;
@@ -85,12 +85,12 @@ namespace Com.HP.HPXML.DD.LEDMObjects.LEDMMapperObjects
 
         public bool SetWifiAdapterRadioOn()
         {
-            return m_manager.NoDeviceConnection();
+            return m_manager.SendTreeObject("WifiRadio", new WifiRadio { On = true });
         }
 
         public bool SetWifiNetworkAssociation(LedmWiFiNetworkArchitecture accessPoint)
         {
-            return m_manager.NoDeviceConnection();
+            return m_manager.SendTreeObject("WifiNetworkAssociation", accessPoint);
         }
     }
 }

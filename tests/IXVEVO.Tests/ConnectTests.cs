@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using IXVEVO.CommonTools.CSI;
+using IXVEVO.ConnectManager.CSI;
+using IXVEVO.DeviceCommunication.CSI;
+using IXVEVO.InstallConfig.CSI;
+using Xunit;
+
+namespace IXVEVO.Tests
+{
+    /// <summary>
+    /// Network discovery, the IP print path and the printer's Wi-Fi set-up through ConnectionManager
+    /// as the installer's container builds it, with the stand-in PC: the printers of devices.txt, and
+    /// a device on loopback serving LEDM XML. Each test takes a connection manager of its own.
+    /// </summary>
+    public class ConnectTests
+    {
+        static string ModelFilter
+        {
+            get { return string.Join("|", TestHost.Container.Resolve<IInstallerConfig>().ProductInfo.Models.Select(m => m.DeviceModelName)); }
+        }
+
+        static ConnectionManager StartedConnectionManager()
+        {
+            var connectionManager = TestHost.Container.Resolve<ConnectionManager>();
+            Assert.Equal(ReturnStatusType.Success, connectionManager.Initialize());
+            Assert.Equal(ReturnStatusType.Success, connectionManager.Startup(SdiSdkLoggingLevel.ReleaseLogging));
+            return connectionManager;
+        }
+
+        static List<Installer_NetworkPrinter> Discover(IConnectionManager connectionManager, string address, DeviceDiscoveryType type)
+        {
+            using (var complete = new ManualResetEventSlim())
+            {
+                EventHandler onComplete = (sender, e) => complete.Set();
+                connectionManager.NetworkDeviceDiscoveryComplete += onComplete;
+                try
+                {
+                    Assert.Equal(ReturnStatusType.Started, connectionManager.StartDeviceDiscovery(ModelFilter, address, type));
+                    Assert.True(complete.Wait(TimeSpan.FromSeconds(30)), "discovery complete event");
+                }
+                finally
+                {
+                    connectionManager.NetworkDeviceDiscoveryComplete -= onComplete;
+                }
+                Assert.True(connectionManager.IsDeviceDiscoveryDone);
+                return connectionManager.GetDiscoveredDevices();
+            }
+        }
+
+        [Fact]
+        public void DiscoveryByIPv4HostNameAndMacFindsThePrinter()
+        {
+            ConnectionManager connectionManager = StartedConnectionManager();
+
+            Installer_NetworkPrinter byAddress = Assert.Single(Discover(connectionManager, "192.0.2.20", DeviceDiscoveryType.IPv4));
+            Assert.Equal("Velvito Calmelix 200", byAddress.ModelName);
+            Assert.Equal("CALMELIX200", byAddress.HostName);
+            Assert.Equal("00-1B-3C-00-00-20", byAddress.HardwareAddress);
+
+            Installer_NetworkPrinter byName = Assert.Single(Discover(connectionManager, "calmelix100", DeviceDiscoveryType.Hostname));
+            Assert.Equal("192.0.2.10", byName.IPv4Address);
+            Assert.Equal("Velvito Calmelix 100", byName.ModelName);
+
+            Installer_NetworkPrinter byMac = Assert.Single(Discover(connectionManager, "00:1b:3c:00:00:21", DeviceDiscoveryType.HardwareAddress));
+            Assert.Equal("192.0.2.21", byMac.IPv4Address);
+
+            Installer_NetworkPrinter byIPv6 = Assert.Single(Discover(connectionManager, "2001:db8::20", DeviceDiscoveryType.IPv6));
+            Assert.Equal("192.0.2.20", byIPv6.IPv4Address);
+            Assert.Equal("2001:db8::20,fe80::20", byIPv6.IPv6Addresses);
+            Assert.Equal(100, connectionManager.DeviceDiscoveryPercentComplete);
+        }
+
+        [Fact]
+        public void DiscoveryKeepsOnlyTheModelsOfTheProduct()
+        {
+            ConnectionManager connectionManager = StartedConnectionManager();
+
+            List<Installer_NetworkPrinter> network = Discover(connectionManager, string.Empty, DeviceDiscoveryType.SNMP);
+            Assert.Equal(new[] { "192.0.2.10", "192.0.2.20", "192.0.2.21" }, network.Select(p => p.IPv4Address).ToArray());
+            Assert.Empty(Discover(connectionManager, "192.0.2.50", DeviceDiscoveryType.IPv4));
+        }
+
+        [Fact]
+        public void DiscoveryOfAnAddressNotInTheDevicesFileFindsNothing()
+        {
+            ConnectionManager connectionManager = StartedConnectionManager();
+
+            Assert.Empty(Discover(connectionManager, "192.0.2.99", DeviceDiscoveryType.IPv4));
+            Assert.Empty(Discover(connectionManager, "00:1B:3C:00:00:99", DeviceDiscoveryType.HardwareAddress));
+        }
+
+        [Fact]
+        public void BuildIPPrintPathCreatesThePrintersPortOnTheStandInPC()
+        {
+            string state = TestHost.NewHostState();
+            ConnectionManager connectionManager = StartedConnectionManager();
+            Installer_NetworkPrinter printer = Assert.Single(Discover(connectionManager, "192.0.2.10", DeviceDiscoveryType.IPv4));
+
+            Assert.Equal(ReturnStatusType.Success, connectionManager.BuildIPPrintPath(printer));
+
+            Assert.Equal("IP_192.0.2.10", connectionManager.CurrentNetworkPrinterPort.PortName);
+            Assert.Equal("calmelix100", connectionManager.CurrentNetworkPrinterPort.HostNameOrIPAddress);
+            Assert.Contains("IP_192.0.2.10\t192.0.2.10", File.ReadAllLines(Path.Combine(state, "ports.txt")));
+        }
+
+        [Fact]
+        public void BuildIPPrintPathFailsWhenTheSpoolerCannotRun()
+        {
+            string state = TestHost.NewHostState();
+            File.WriteAllText(Path.Combine(state, "services.txt"), "Spooler\tDisabled\n");
+            ConnectionManager connectionManager = StartedConnectionManager();
+            Installer_NetworkPrinter printer = Assert.Single(Discover(connectionManager, "calmelix201", DeviceDiscoveryType.Hostname));
+
+            Assert.Equal(ReturnStatusType.FinishedFailError, connectionManager.BuildIPPrintPath(printer));
+
+            Assert.False(File.Exists(Path.Combine(state, "ports.txt")));
+            Assert.Null(connectionManager.CurrentNetworkPrinterPort);
+        }
+
+        [Fact]
+        public void WirelessDataModelReadsTheDeviceAndAssociatesItWithTheChosenNetwork()
+        {
+            using (var device = new DeviceStandIn())
+            {
+                ConnectionManager connectionManager = StartedConnectionManager();
+                connectionManager.PortForDeviceConfig = device.Address;
+
+                Assert.True(connectionManager.DoesDeviceHaveWireless);
+                Assert.False(connectionManager.IsEthernetCableConnected);
+                Assert.Equal(ReturnStatusType.Success, connectionManager.TurnOnRadio());
+                Installer_NetworkPrinter attributes = connectionManager.GetDeviceNetworkAttributes();
+                Assert.Equal("192.0.2.10", attributes.IPv4Address);
+                Assert.Equal("00:1B:3C:00:00:10", attributes.HardwareAddress);
+
+                List<WiFiNetworkArchitecture> networks = connectionManager.GetDiscoveredWifiNetworks();
+                Assert.Equal(new[] { "HomeNet", "Cafe" }, networks.Select(n => n.AccessPointSSID).ToArray());
+                Assert.Equal(WiFiEncryptionType.WPA2_PSK, networks[0].AccessPointEncryptionType);
+                Assert.Equal(WiFiCompatibility.Supported, networks[0].AccessPointCompatibility);
+                Assert.Equal(WiFiCompatibility.UnSupported, networks[1].AccessPointCompatibility);
+
+                WiFiNetworkArchitecture chosen = networks[0];
+                chosen.SetPassword("home-passphrase");
+                Assert.Equal(ReturnStatusType.Success, connectionManager.AssociateWithANetwork(chosen));
+                string sent = device.Received["WifiNetworkAssociation"];
+                Assert.Contains("<AccessPointSSID>HomeNet</AccessPointSSID>", sent);
+                Assert.Contains("<AccessPointEncryptionType>WPA2PSK</AccessPointEncryptionType>", sent);
+                Assert.Contains("<AccessPointPassPhrase>home-passphrase</AccessPointPassPhrase>", sent);
+            }
+        }
+
+        [Fact]
+        public void UninstallRemovesTheProductsUsbDevicesFromTheStandInPC()
+        {
+            string state = TestHost.NewHostState();
+            string mouse = "USB\\VID_046D&PID_C52B\\6&11&0&2\tUSB\\VID_046D&PID_C52B&REV_1201";
+            File.WriteAllLines(Path.Combine(state, "usb.txt"), new[]
+            {
+                "USB\\VID_F0E1&PID_0A02\\5&2A1B3C&0&1\tUSB\\VID_F0E1&PID_0A02&REV_0100",
+                "USBPRINT\\VELVITOCALMELIX_20024B\\7&1C2D&0&USB001\tUSBPRINT\\VelvitoCalmelix_20024B",
+                mouse,
+            });
+            ConnectionManager connectionManager = StartedConnectionManager();
+
+            Assert.Equal(ReturnStatusType.FinishedSuccess, connectionManager.Uninstall());
+
+            Assert.Equal(new[] { mouse }, File.ReadAllLines(Path.Combine(state, "usb.txt")));
+            Assert.Contains("usb remove USBPRINT\\VELVITOCALMELIX_20024B\\7&1C2D&0&USB001", File.ReadAllText(Path.Combine(state, "record.log")));
+        }
+
+        [Fact]
+        public void WsowSendsThePcsNetworkToTheDeviceAtItsSetupAddress()
+        {
+            string state = TestHost.NewHostState();
+            File.WriteAllLines(Path.Combine(state, "wlan.txt"), new[]
+            {
+                "HomeNet\tWPA2_PSK\thome-passphrase\t192.0.2.100",
+                "Calmelix-Setup-100\tnone\t\t192.168.223.10",
+                "Neighbour\tWPA_PSK\tother\t198.51.100.7",
+            });
+            File.WriteAllText(Path.Combine(state, "wlanstate.txt"), "connected\tHomeNet\n");
+            using (var device = new DeviceStandIn())
+            {
+                Environment.SetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS", device.Address);
+                ConnectionManager connectionManager;
+                try
+                {
+                    connectionManager = StartedConnectionManager();
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS", null);
+                }
+
+                Assert.True(connectionManager.IsWsowSupported());
+                Assert.True(connectionManager.WsowPrerequisitesMet());
+                Assert.Equal("Calmelix-Setup-100", connectionManager.WsowApFoundSsid);
+                Assert.Equal(ReturnStatusType.Success, connectionManager.ListenForWsowEvents());
+                Assert.True(connectionManager.DoWirelessSetupOfWireless());
+
+                Assert.Equal("192.0.2.10", connectionManager.WsowDeviceNetworkAttributes.IPv4Address);
+                Assert.Contains("<AccessPointSSID>HomeNet</AccessPointSSID>", device.Received["WifiNetworkAssociation"]);
+                Assert.Contains("<AccessPointPassPhrase>home-passphrase</AccessPointPassPhrase>", device.Received["WifiNetworkAssociation"]);
+                Assert.True(connectionManager.IsPcReconnectedToNetwork());
+                string record = File.ReadAllText(Path.Combine(state, "record.log"));
+                Assert.True(record.IndexOf("wlan connect Calmelix-Setup-100 -> True") < record.LastIndexOf("wlan connect HomeNet -> True"));
+            }
+        }
+
+        /// <summary>
+        /// A printer on loopback: its LEDM trees over HTTP, and the settings it is sent.
+        /// </summary>
+        sealed class DeviceStandIn : IDisposable
+        {
+            readonly HttpListener m_listener = new HttpListener();
+            readonly Dictionary<string, string> m_trees = new Dictionary<string, string>
+            {
+                { "Adapter", "<Adapter><WirelessSupported>true</WirelessSupported><EthernetCableConnected>false</EthernetCableConnected>"
+                    + "<AssociatedWithANetwork>false</AssociatedWithANetwork><HardwareAddress>00:1B:3C:00:00:10</HardwareAddress></Adapter>" },
+                { "hpLedmIoConfigDyn", "<hpLedmIoConfigDyn><Ipv4Enabled>true</Ipv4Enabled><Ipv4Address>192.0.2.10</Ipv4Address>"
+                    + "<Ipv6Enabled>false</Ipv6Enabled><CurrentHostname>calmelix100</CurrentHostname></hpLedmIoConfigDyn>" },
+                { "WifiNetworks", "<WifiNetworks>" + Network("HomeNet", "WPA2PSK") + Network("Cafe", "NONE") + "</WifiNetworks>" },
+            };
+
+            public DeviceStandIn()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Address = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Received = new Dictionary<string, string>();
+                m_listener.Prefixes.Add("http://" + Address + "/");
+                m_listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public string Address { get; private set; }
+
+            public Dictionary<string, string> Received { get; private set; }
+
+            static string Network(string ssid, string encryption)
+            {
+                return "<WifiNetwork><BSSID>02:00:00:00:00:01</BSSID><EncryptionType>" + encryption + "</EncryptionType>"
+                    + "<SignalInfo><SignalStrength>4</SignalStrength></SignalInfo><SSID>"
+                    + Convert.ToBase64String(Encoding.UTF8.GetBytes(ssid)) + "</SSID></WifiNetwork>";
+            }
+
+            void Serve()
+            {
+                while (m_listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = m_listener.GetContext();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                    string tree = Path.GetFileNameWithoutExtension(context.Request.Url.AbsolutePath);
+                    string reply;
+                    if (context.Request.HttpMethod == "PUT")
+                    {
+                        using (var reader = new StreamReader(context.Request.InputStream))
+                        {
+                            lock (Received) Received[tree] = reader.ReadToEnd();
+                        }
+                        reply = string.Empty;
+                    }
+                    else if (!m_trees.TryGetValue(tree, out reply))
+                    {
+                        context.Response.StatusCode = 404;
+                        reply = string.Empty;
+                    }
+                    byte[] body = Encoding.UTF8.GetBytes(reply);
+                    context.Response.ContentType = "text/xml";
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            }
+
+            public void Dispose()
+            {
+                m_listener.Close();
+            }
+        }
+    }
+}

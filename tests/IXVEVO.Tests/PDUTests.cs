@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using IXVEVO.CommonTools.CSI;
+using IXVEVO.InstallConfig.CSI;
+using IXVEVO.InstallTools.CSI;
+using IXVEVO.PDUObjects.CSI;
+using Microsoft.Win32;
+using Unity.Lifetime;
+using WindowsHost;
+using Xunit;
+
+// The stand-in PC's state folder (IXVEVO_HOST_STATE) and the current folder belong to the process,
+// so test classes that set them must not run at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IXVEVO.Tests
+{
+    public class PDUTests
+    {
+        const string ArpKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{CALMELIX01}";
+
+        /// <summary>
+        /// The engine of that class from the installer's container, set up from the shipped config's
+        /// engine item and activated as the install manager does, on a fresh stand-in PC. It has a
+        /// config of its own (so a test may change an action), installed from the installer's folder,
+        /// with the install data in the stand-in PC's state folder.
+        /// </summary>
+        static InstallPDUEngine Engine(string className, out DIContainer container)
+        {
+            string state = TestHost.NewHostState();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
+            container.RegisterType(typeof(IConditionChecker), typeof(ConditionChecker), null, new ContainerControlledLifetimeManager());
+            container.RegisterType(typeof(IInstallerConfig), typeof(InstallerConfig), null, new ContainerControlledLifetimeManager());
+            container.RegisterType(typeof(IPDUProvider), typeof(PDUProvider), null, new ContainerControlledLifetimeManager());
+            container.RegisterType(typeof(IDriverManagement), typeof(DriverManagement), null, new ContainerControlledLifetimeManager());
+            var config = container.Resolve<IInstallerConfig>();
+            config.InstallationInfo.InstallDataPathPrefix = state;
+
+            PDUEngineItem item = config.PDUEngineItems.Single(e => e.ClassName == className);
+            var engine = container.Resolve<InstallPDUEngine>(item.ClassName);
+            engine.PDUEngineName = item.Name;
+            engine.PDUTypeID = item.PDUTypeID;
+            engine.DateCode = item.DateCode;
+            engine.ConnectionType = DeviceConnectionType.WiredNetwork;
+            Assert.Equal(ReturnStatusType.Successful, engine.ActivatePDUsForThisEngine());
+            return engine;
+        }
+
+        static string[] StoreInfs()
+        {
+            string store = HostDIFxServiceClient.DriverStore;
+            return Directory.Exists(store) ? Directory.GetFiles(store, "calmelix.inf", SearchOption.AllDirectories) : new string[0];
+        }
+
+        static string Record()
+        {
+            return File.ReadAllText(HostState.PathOf("record.log"));
+        }
+
+        [Fact]
+        public void DriverPduPreinstallsItsInfAndCreatesTheQueueOnAPortAndItsUninstallRemovesThem()
+        {
+            DIContainer container;
+            InstallPDUEngine engine = Engine("DriverPDUEngine", out container);
+
+            Assert.Equal(ReturnStatusType.SUCCESS, engine.PrepareToInstall());
+            string storeInf = StoreInfs().Single();
+            Assert.Equal(ReturnStatusType.SUCCESS, engine.Install(null, true));
+            Assert.Equal(new[] { "Print Driver" }, engine.InstalledPDUs);
+            Assert.Equal(new[] { "Velvito Calmelix", "Velvito Calmelix PCL 6", "CALMELIX_1" }, HostTable.Read("printers").Single());
+            Assert.Equal("CALMELIX_1", HostTable.Read("ports").Single()[0]);
+
+            // The install manager records the install's port, which the uninstall deletes.
+            var installData = container.Resolve<IInstallData>();
+            installData.PrinterPortName = "CALMELIX_1";
+            installData.CreateData(DeviceConnectionType.WiredNetwork, null, null, "Velvito Calmelix");
+
+            Assert.Equal(ReturnStatusType.SUCCESS, engine.Uninstall());
+            Assert.Empty(HostTable.Read("printers"));
+            Assert.Empty(HostTable.Read("drivers"));
+            Assert.Empty(HostTable.Read("ports"));
+            Assert.False(File.Exists(storeInf));
+            Assert.Equal("Running", HostServiceManipulator.State("Spooler"));
+        }
+
+        [Fact]
+        public void SoftwarePduRunsMsiexecWithTheConfigsParametersAndWritesItsArpEntryWhichUninstallRemoves()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(ArpKey, false);
+            DIContainer container;
+            InstallPDUEngine engine = Engine("SWInstallPDUEngine", out container);
+
+            Assert.Equal(ReturnStatusType.SuccessContinue, engine.Install(null, false));
+            Assert.Equal(new[] { "Printer Software" }, engine.InstalledPDUs);
+            int lcid = container.Resolve<ILocalizationInfo>().LCID;
+            Assert.Equal(new[] { "CalmelixSoftware.msi", "/qn LANG=" + lcid }, HostTable.Read("msi").Single());
+            using (RegistryKey arp = Registry.LocalMachine.OpenSubKey(ArpKey))
+            {
+                Assert.Equal("Velvito Calmelix Printer Software", arp.GetValue("DisplayName"));
+                Assert.Equal("Velvito", arp.GetValue("Publisher"));
+                Assert.Equal("1.0.0.0", arp.GetValue("DisplayVersion"));
+                Assert.EndsWith("Setup.exe /Uninstall", (string)arp.GetValue("UninstallString"));
+            }
+
+            Assert.Equal(ReturnStatusType.SuccessContinue, engine.Uninstall());
+            Assert.Empty(HostTable.Read("msi"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ArpKey));
+        }
+
+        [Fact]
+        public void PrintuiErrorStopsTheDriverInstallAndCleanupRemovesThePreinstalledInf()
+        {
+            DIContainer container;
+            InstallPDUEngine engine = Engine("DriverPDUEngine", out container);
+            // A driver the INF does not list: printui answers ERROR_UNKNOWN_PRINTER_DRIVER.
+            PDUEngineActionItem queue = ((PrintDriverPDU)engine.PDUList.Single()).InstallActions.Single();
+            queue.PrintUICommand = queue.PrintUICommand.Replace("PCL 6", "PCL 5");
+
+            Assert.Equal(ReturnStatusType.SUCCESS, engine.PrepareToInstall());
+            Assert.Equal(ReturnStatusType.GENERAL_ERROR, engine.Install(null, true));
+            Assert.Contains("PCL 5\" /r \"CALMELIX_1\" /f", Record());
+            Assert.Contains("/q -> 1797", Record());
+            Assert.Empty(engine.InstalledPDUs);
+            Assert.Empty(HostTable.Read("printers"));
+
+            engine.Cleanup();
+            Assert.Empty(StoreInfs());
+        }
+
+        [Fact]
+        public void MsiexecErrorStopsTheSoftwareInstallBeforeItsArpEntry()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(ArpKey, false);
+            DIContainer container;
+            InstallPDUEngine engine = Engine("SWInstallPDUEngine", out container);
+            PDUEngineActionItem msi = ((SWInstallPDU)engine.PDUList.Single()).InstallActions.First();
+            msi.MSIExecCommand = msi.MSIExecCommand.Replace("CalmelixSoftware.msi", "Missing.msi");
+
+            // The software PDU is not critical: its failure is reported as failed, not as an error.
+            Assert.Equal(ReturnStatusType.FinishedFailNotError, engine.Install(null, false));
+            Assert.Contains("Missing.msi\" /qn LANG=", Record());
+            Assert.Contains("-> 1619", Record());
+            Assert.Empty(engine.InstalledPDUs);
+            Assert.Empty(HostTable.Read("msi"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ArpKey));
+        }
+    }
+}
