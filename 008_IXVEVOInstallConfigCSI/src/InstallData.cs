@@ -180,8 +180,10 @@ namespace IXVEVO.InstallConfig.CSI
 					case ("DECLINED"):
 						return OptInModelType.Declined;
 					default:
-						// Unknown text falls back to NoOptIn rather than failing.
-						return OptInModelType.NoOptIn;
+						// Another name of the enum (e.g. "OptInVAS") is parsed; unknown text falls
+						// back to NoOptIn rather than failing.
+						OptInModelType optIn;
+						return Enum.TryParse(m_readInstallDataXml.LastInstall.WebServicesOptInSelection, true, out optIn) ? optIn : OptInModelType.NoOptIn;
 				}
 			}
 			throw new ApplicationException("InstallDataXML has not been initialized. Call SetupReadData first.");

@@ -1992,8 +1992,8 @@ namespace IXVEVO.ConnectManager.CSI
         {
             if (ExtensionMethods.IsNotNull(m_statusUpdateTimer))
             {
-                // The field keeps the disposed instance, so a later StartStatusEventUpdateTimer
-                // call sees it as non-null and does not start a new timer.
+                // The field is cleared, so a later StartStatusEventUpdateTimer call starts a new
+                // timer.
                 m_statusUpdateTimer.Dispose();
                 m_statusUpdateTimer = null;
                 m_logger.LogInfo("PnP Status Event Timer has been disposed. ", LogCat.PnP);
