@@ -163,6 +163,12 @@ namespace IXVEVO.InstallManager.CSI
                     DiscoveredDevices = found.ToList();
                 }
             }
+            if (DiscoveredDevices.Count > 0)
+            {
+                // Found on the network, the device set up over USB needs no more wireless set-up:
+                // the wait page installs next.
+                ConnectionState.RemoveState(ConnectionStatusType.USB_NEEDS_SWITCH);
+            }
             m_logger.LogInfo("Discovery finished: " + status + ", " + DiscoveredDevices.Count + " found", LogCat.InstallManager);
             RaiseCompletion(NetworkDeviceDiscoveryComplete, StatusEventType.NETWORK_DEVICE_DISCOVERY, status);
         }
@@ -200,19 +206,38 @@ namespace IXVEVO.InstallManager.CSI
         public bool IsPnPComplete { get; private set; }
         public int PnPPercentComplete { get { return m_connectionManager.PnPPercentComplete; } }
 
-        public ReturnStatusType ListenForPnPEvents() { return m_connectionManager.ListenForPnPEvents(); }
-        public ReturnStatusType StopListeningForPnPEvents() { return m_connectionManager.StopListeningForPnPEvents(); }
+        /// <summary>
+        /// StartedPNP tells the connection choice page to listen again when it is shown anew.
+        /// </summary>
+        public ReturnStatusType ListenForPnPEvents()
+        {
+            ReturnStatusType status = m_connectionManager.ListenForPnPEvents();
+            SetConnectionState(ConnectionStatusType.StartedPNP, status.Equals(ReturnStatusType.Success));
+            return status;
+        }
+
+        public ReturnStatusType StopListeningForPnPEvents()
+        {
+            ConnectionState.RemoveState(ConnectionStatusType.StartedPNP);
+            return m_connectionManager.StopListeningForPnPEvents();
+        }
         public ReturnStatusType RemoveAllUSBEndPoints() { return m_connectionManager.RemoveAllUSBEndPoints(); }
         public ReturnStatusType RemovePrintEndPointsForSmartInstall() { return m_connectionManager.RemovePrintEndPointsForSmartInstall(); }
         public ReturnStatusType DisconnectSmartInstallDevice() { return m_connectionManager.RemovePrintEndPointsForSmartInstall(); }
 
         /// <summary>
         /// Smart Install devices are found and switched by the device switch, when one is
-        /// registered.
+        /// registered. A device found marks the Smart Install path (SmartInstallDevice), which
+        /// holds through the switch and the unplugging until a refresh finds no device.
         /// </summary>
         public bool IsSmartInstallDeviceConnected(bool refresh)
         {
-            return ProductInfo.SupportsSmartInstall && m_deviceSwitch != null && m_deviceSwitch.IsSmartInstallDeviceConnected(NetworkModelFilter);
+            bool connected = ProductInfo.SupportsSmartInstall && m_deviceSwitch != null && m_deviceSwitch.IsSmartInstallDeviceConnected(NetworkModelFilter);
+            if (connected || refresh)
+            {
+                SetConnectionState(ConnectionStatusType.SmartInstallDevice, connected);
+            }
+            return connected;
         }
 
         public bool SwitchConnectedSmartInstallDevice()
@@ -252,10 +277,21 @@ namespace IXVEVO.InstallManager.CSI
             Forward(PnPConnectStart, e);
         }
 
+        /// <summary>
+        /// A device plugged in for the wireless choice is set up for wireless over USB: the wait
+        /// page configures it (USB_NEEDS_SWITCH, until discovery finds it on the network) and the
+        /// unplug page removes its USB queue (USBSOWDeviceConnected). The states are set before
+        /// the pages hear the event.
+        /// </summary>
         private void OnPnPConnectComplete(object sender, EventArgs e)
         {
             var data = e as CompletionEventData;
             IsPnPComplete = data != null && data.Status.Equals(ReturnStatusType.Success);
+            if (IsPnPComplete)
+            {
+                bool wirelessOverUSB = ConnectionSelection.Equals(DeviceConnectionType.WirelessNetwork);
+                SetConnectionState(ConnectionStatusType.USBSOWDeviceConnected | ConnectionStatusType.USB_NEEDS_SWITCH, wirelessOverUSB);
+            }
             Forward(PnPConnectComplete, e);
         }
 

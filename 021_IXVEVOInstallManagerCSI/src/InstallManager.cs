@@ -252,6 +252,18 @@ namespace IXVEVO.InstallManager.CSI
             m_earlierProductName = m_hasEarlierInstall ? m_installData.GetLastInstallProductName() : null;
         }
 
+        private void SetConnectionState(ConnectionStatusType state, bool isSet)
+        {
+            if (isSet)
+            {
+                ConnectionState.AddState(state);
+            }
+            else
+            {
+                ConnectionState.RemoveState(state);
+            }
+        }
+
         /// <summary>
         /// Creates the engines the configuration names, in its order, and loads their PDUs.
         /// </summary>
