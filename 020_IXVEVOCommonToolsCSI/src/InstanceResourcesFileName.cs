@@ -10,7 +10,7 @@ namespace IXVEVO.CommonTools.CSI
         {
             // This is a relative path. It is resolved against the current directory first, then
             // against the calling assembly's folder.
-            this.FileName = "Resources\\InstanceResources.xml";
+            this.FileName = System.IO.Path.Combine("Resources", "InstanceResources.xml");
         }
 
         public string FileName
