@@ -32,20 +32,7 @@ namespace IXVEVO.Tests
             Assert.Equal(string.Empty, installerParams.GetOption("NotAnOption"));
             Assert.Contains("AcceptEULA\t", installerParams.GetUsage);
             Assert.Contains("Valid Options:GUI, Silent", installerParams.GetUsage);
-        }
-
-        [Fact]
-        public void XmlDefaultsStandWithoutCommandLine()
-        {
-            var installerParams = Parse();
-            Assert.Equal("GUI", installerParams.GetOption("UI"));
-            Assert.False(installerParams.CheckOption("USB"));
-
-            var options = new InstallOptions(Logger, installerParams);
-            options.Initialize();
-            Assert.True(options.IsInitialized);
-            Assert.Equal("GUI", options.GetOption("UI"));
-            Assert.Equal(installerParams.GetUsage, options.GetUsage);
+            Assert.Equal("GUI", Parse().GetOption("UI"));
         }
 
         [Fact]

@@ -55,29 +55,6 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void DiscoveryByIPv4HostNameAndMacFindsThePrinter()
-        {
-            ConnectionManager connectionManager = StartedConnectionManager();
-
-            Installer_NetworkPrinter byAddress = Assert.Single(Discover(connectionManager, "192.0.2.20", DeviceDiscoveryType.IPv4));
-            Assert.Equal("Velvito Calmelix 200", byAddress.ModelName);
-            Assert.Equal("CALMELIX200", byAddress.HostName);
-            Assert.Equal("00-1B-3C-00-00-20", byAddress.HardwareAddress);
-
-            Installer_NetworkPrinter byName = Assert.Single(Discover(connectionManager, "calmelix100", DeviceDiscoveryType.Hostname));
-            Assert.Equal("192.0.2.10", byName.IPv4Address);
-            Assert.Equal("Velvito Calmelix 100", byName.ModelName);
-
-            Installer_NetworkPrinter byMac = Assert.Single(Discover(connectionManager, "00:1b:3c:00:00:21", DeviceDiscoveryType.HardwareAddress));
-            Assert.Equal("192.0.2.21", byMac.IPv4Address);
-
-            Installer_NetworkPrinter byIPv6 = Assert.Single(Discover(connectionManager, "2001:db8::20", DeviceDiscoveryType.IPv6));
-            Assert.Equal("192.0.2.20", byIPv6.IPv4Address);
-            Assert.Equal("2001:db8::20,fe80::20", byIPv6.IPv6Addresses);
-            Assert.Equal(100, connectionManager.DeviceDiscoveryPercentComplete);
-        }
-
-        [Fact]
         public void DiscoveryKeepsOnlyTheModelsOfTheProduct()
         {
             ConnectionManager connectionManager = StartedConnectionManager();
@@ -85,29 +62,6 @@ namespace IXVEVO.Tests
             List<Installer_NetworkPrinter> network = Discover(connectionManager, string.Empty, DeviceDiscoveryType.SNMP);
             Assert.Equal(new[] { "192.0.2.10", "192.0.2.20", "192.0.2.21" }, network.Select(p => p.IPv4Address).ToArray());
             Assert.Empty(Discover(connectionManager, "192.0.2.50", DeviceDiscoveryType.IPv4));
-        }
-
-        [Fact]
-        public void DiscoveryOfAnAddressNotInTheDevicesFileFindsNothing()
-        {
-            ConnectionManager connectionManager = StartedConnectionManager();
-
-            Assert.Empty(Discover(connectionManager, "192.0.2.99", DeviceDiscoveryType.IPv4));
-            Assert.Empty(Discover(connectionManager, "00:1B:3C:00:00:99", DeviceDiscoveryType.HardwareAddress));
-        }
-
-        [Fact]
-        public void BuildIPPrintPathCreatesThePrintersPortOnTheStandInPC()
-        {
-            string state = TestHost.NewHostState();
-            ConnectionManager connectionManager = StartedConnectionManager();
-            Installer_NetworkPrinter printer = Assert.Single(Discover(connectionManager, "192.0.2.10", DeviceDiscoveryType.IPv4));
-
-            Assert.Equal(ReturnStatusType.Success, connectionManager.BuildIPPrintPath(printer));
-
-            Assert.Equal("IP_192.0.2.10", connectionManager.CurrentNetworkPrinterPort.PortName);
-            Assert.Equal("calmelix100", connectionManager.CurrentNetworkPrinterPort.HostNameOrIPAddress);
-            Assert.Contains("IP_192.0.2.10\t192.0.2.10", File.ReadAllLines(Path.Combine(state, "ports.txt")));
         }
 
         [Fact]

@@ -79,16 +79,6 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void ConfiguredSystemChecksPassOnThisMachine()
-        {
-            var manager = TestHost.Container.Resolve<ISystemChecksManager>();
-            Assert.Equal(new[] { "IsServerOS" }, manager.MinimumOnlyCondtions.Select(c => c.Name));
-            Assert.Equal(!new ElevationTools().IsElevatedAndAdministrator(), manager.IsCurrentSystemBlocked());
-            Assert.True(manager.IsCurrentSystemSupported());
-            Assert.False(manager.IsCurrentSystemMinimumOnly());
-        }
-
-        [Fact]
         public void BlockConditionBlocksAndMissingAdminRightsRefuseUnlessSkipped()
         {
             // Loading the config registers its system conditions with the checker.

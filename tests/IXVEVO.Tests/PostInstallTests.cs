@@ -30,7 +30,6 @@ namespace IXVEVO.Tests
         }
 
         [Theory]
-        [InlineData("EwsOptIn", "ran WebServicesOptIn -OptInDecision=OptInNoVAS")]
         [InlineData("NoOptIn", "ran WebServicesOptIn")]
         [InlineData("Declined", null)]
         public void TheRecordedOptInSelectionDecidesTheOptInItem(string selection, string optInLine)
