@@ -11,6 +11,7 @@ namespace IXVEVO.InstallManager.CSI
     public class DIFxServiceClient : IDIFxServiceClient
     {
         private const int ERROR_INSUFFICIENT_BUFFER = 122;
+        private const int ERROR_DRIVER_PACKAGE_NOT_IN_STORE = unchecked((int)0xE0000302);
 
         [DllImport("difxapi.dll", CharSet = CharSet.Unicode)]
         private static extern int DriverPackagePreinstallW(string driverPackageInfPath, int flags);
@@ -42,7 +43,9 @@ namespace IXVEVO.InstallManager.CSI
         public int DIFxDriverPackageUninstall(string infPath)
         {
             bool needReboot;
-            return DriverPackageUninstallW(Path.GetFullPath(infPath), 0, IntPtr.Zero, out needReboot);
+            int errorCode = DriverPackageUninstallW(Path.GetFullPath(infPath), 0, IntPtr.Zero, out needReboot);
+            // DifxHandler reads a package not in the store by the code's low word (770).
+            return errorCode == ERROR_DRIVER_PACKAGE_NOT_IN_STORE ? errorCode & 0xFFFF : errorCode;
         }
     }
 }

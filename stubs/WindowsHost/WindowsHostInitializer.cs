@@ -14,7 +14,6 @@ namespace WindowsHost
             container.RegisterType(typeof(ISystemPrinterProperties), typeof(HostSystemPrinterProperties));
             container.RegisterType(typeof(IPortMarshaller), typeof(HostPortMarshaller));
             container.RegisterType(typeof(IXVEVO.PDUObjects.CSI.IPrintUIAPI), typeof(HostPrintUI));
-            container.RegisterType(typeof(IXVEVO.InstallManager.CSI.IDIFxServiceClient), typeof(HostDIFxServiceClient));
             container.RegisterType(typeof(IXVEVO.PDUObjects.CSI.IDifxHandler), typeof(HostDifxHandler));
             container.RegisterType(typeof(IMSIExecWrapper), typeof(MSIExecWrapper),
                 new Unity.Injection.InjectionConstructor(typeof(ILogger), typeof(HostMsiExec), typeof(IUserErrors)));

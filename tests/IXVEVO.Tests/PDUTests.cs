@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IXVEVO.CommonTools.CSI;
@@ -50,7 +51,7 @@ namespace IXVEVO.Tests
 
         static string[] StoreInfs()
         {
-            string store = HostDIFxServiceClient.DriverStore;
+            string store = HostState.PathOf("System32/DriverStore/FileRepository");
             return Directory.Exists(store) ? Directory.GetFiles(store, "calmelix.inf", SearchOption.AllDirectories) : new string[0];
         }
 
@@ -126,6 +127,21 @@ namespace IXVEVO.Tests
             Assert.Empty(HostTable.Read("printers"));
 
             engine.Cleanup();
+            Assert.Empty(StoreInfs());
+        }
+
+        [Fact]
+        public void DriverUninstallWarnsOfACopyWhosePackageIsGoneFromTheStoreAndGoesOn()
+        {
+            TestHost.NewHostState();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            var difx = TestHost.Container.Resolve<IDifxHandler>();
+            Assert.Equal(ReturnStatusType.SUCCESS, difx.DriverPackagePreInstall("x64/calmelix.inf", true));
+            // The older store (DrvStore) keeps a copy, whose package is gone once the store's copy is uninstalled.
+            string legacy = Directory.CreateDirectory(HostState.PathOf("System32/DrvStore/calmelix")).FullName;
+            File.Copy("x64/calmelix.inf", Path.Combine(legacy, "calmelix.inf"));
+
+            Assert.Equal(ReturnStatusType.SUCCESS, difx.DriverPackageUninstall(new List<string> { "calmelix.inf" }));
             Assert.Empty(StoreInfs());
         }
 
