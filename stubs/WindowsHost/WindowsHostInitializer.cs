@@ -23,7 +23,6 @@ namespace WindowsHost
 
             // Connection stand-ins
             container.RegisterType(typeof(IXVEVO.ConnectManager.CSI.ISdiSdk), typeof(HostSdiSdk));
-            container.RegisterType(typeof(IXVEVO.ConnectManager.CSI.IWifiApi), typeof(HostWifiApi));
             container.RegisterType(typeof(INetworkIPChecker), typeof(HostNetworkIPChecker));
 
             // SW chooser stand-ins

@@ -177,14 +177,7 @@ namespace IXVEVO.Tests
         [Fact]
         public void WsowSendsThePcsNetworkToTheDeviceAtItsSetupAddress()
         {
-            string state = TestHost.NewHostState();
-            File.WriteAllLines(Path.Combine(state, "wlan.txt"), new[]
-            {
-                "HomeNet\tWPA2_PSK\thome-passphrase\t192.0.2.100",
-                "Calmelix-Setup-100\tnone\t\t192.168.223.10",
-                "Neighbour\tWPA_PSK\tother\t198.51.100.7",
-            });
-            File.WriteAllText(Path.Combine(state, "wlanstate.txt"), "connected\tHomeNet\n");
+            string state = PcOnHomeNet(SetupAccessPoint("Calmelix-Setup-100", "Calmelix 100"), "Neighbour\tWPAPSK\tTKIP\t2462000\t198.51.100.7");
             using (var device = new DeviceStandIn())
             {
                 Environment.SetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS", device.Address);
@@ -197,10 +190,12 @@ namespace IXVEVO.Tests
                 {
                     Environment.SetEnvironmentVariable("IXVEVO_DEVICE_SETUP_ADDRESS", null);
                 }
+                connectionManager.Models = TestHost.Container.Resolve<IInstallerConfig>().ProductInfo.Models;
 
                 Assert.True(connectionManager.IsWsowSupported());
                 Assert.True(connectionManager.WsowPrerequisitesMet());
                 Assert.Equal("Calmelix-Setup-100", connectionManager.WsowApFoundSsid);
+                Assert.Equal("Calmelix 100", connectionManager.WsowApFound.ModelName);
                 Assert.Equal(ReturnStatusType.Success, connectionManager.ListenForWsowEvents());
                 Assert.True(connectionManager.DoWirelessSetupOfWireless());
 
@@ -208,9 +203,58 @@ namespace IXVEVO.Tests
                 Assert.Contains("<AccessPointSSID>HomeNet</AccessPointSSID>", device.Received["WifiNetworkAssociation"]);
                 Assert.Contains("<AccessPointPassPhrase>home-passphrase</AccessPointPassPhrase>", device.Received["WifiNetworkAssociation"]);
                 Assert.True(connectionManager.IsPcReconnectedToNetwork());
-                string record = File.ReadAllText(Path.Combine(state, "record.log"));
-                Assert.True(record.IndexOf("wlan connect Calmelix-Setup-100 -> True") < record.LastIndexOf("wlan connect HomeNet -> True"));
+                Assert.Equal(new[] { "wlan connect Calmelix-Setup-100 -> Calmelix-Setup-100", "wlan connect HomeNet -> HomeNet" },
+                    File.ReadAllLines(Path.Combine(state, "record.log")).Select(l => l.Substring(l.IndexOf(' ') + 1)).Where(l => l.StartsWith("wlan ")).ToArray());
+                Assert.Equal("connected\tHomeNet\tHomeNet\n", File.ReadAllText(Path.Combine(state, "wlanstate.txt")));
             }
+        }
+
+        [Fact]
+        public void WsowDoesNotOfferASetupAccessPointOfAnotherModel()
+        {
+            PcOnHomeNet(SetupAccessPoint("Calmelix-Setup-300", "Otherjet 300"), SetupAccessPoint("Calmelix-Setup-100", "Calmelix 100"));
+            ConnectionManager connectionManager = StartedConnectionManager();
+            connectionManager.Models = TestHost.Container.Resolve<IInstallerConfig>().ProductInfo.Models;
+
+            Assert.True(connectionManager.WsowPrerequisitesMet());
+            Assert.Equal("Calmelix-Setup-100", connectionManager.WsowApFoundSsid);
+        }
+
+        /// <summary>
+        /// A stand-in PC on HomeNet (2.4 GHz, WPA2-Personal, its stored profile with the key), with the
+        /// other access points in range (wlan.txt lines).
+        /// </summary>
+        static string PcOnHomeNet(params string[] accessPoints)
+        {
+            string state = TestHost.NewHostState();
+            File.WriteAllLines(Path.Combine(state, "wlan.txt"), new[] { "HomeNet\tWPA2PSK\tAES\t2437000\t192.0.2.100\t" + Element(0, Hex("HomeNet")) }.Concat(accessPoints));
+            Directory.CreateDirectory(Path.Combine(state, "wlanprofiles"));
+            File.WriteAllText(Path.Combine(state, "wlanprofiles", "HomeNet.xml"), "<?xml version=\"1.0\"?><WLANProfile xmlns=\"http://www.microsoft.com/networking/WLAN/profile/v1\">"
+                + "<name>HomeNet</name><SSIDConfig><SSID><name>HomeNet</name></SSID></SSIDConfig><connectionType>ESS</connectionType><MSM><security>"
+                + "<authEncryption><authentication>WPA2PSK</authentication><encryption>AES</encryption><useOneX>false</useOneX></authEncryption>"
+                + "<sharedKey><keyType>passPhrase</keyType><protected>false</protected><keyMaterial>home-passphrase</keyMaterial></sharedKey></security></MSM></WLANProfile>");
+            File.WriteAllText(Path.Combine(state, "wlanstate.txt"), "connected\tHomeNet\tHomeNet\n");
+            return state;
+        }
+
+        /// <summary>
+        /// A printer's open set-up access point (the PC gets 192.168.223.10 there) whose vendor element
+        /// (OUI 08-00-09) gives AWC version 1.0 and the model.
+        /// </summary>
+        static string SetupAccessPoint(string ssid, string model)
+        {
+            return ssid + "\topen\tnone\t2412000\t192.168.223.10\t" + Element(0, Hex(ssid)) + Element(221, "080009" + Element(1, "0100") + Element(3, Hex(model)));
+        }
+
+        /// <summary>An information element (or a vendor element's record): id, length, data, in hex.</summary>
+        static string Element(int id, string hexData)
+        {
+            return id.ToString("x2") + (hexData.Length / 2).ToString("x2") + hexData;
+        }
+
+        static string Hex(string text)
+        {
+            return BitConverter.ToString(Encoding.ASCII.GetBytes(text)).Replace("-", string.Empty);
         }
 
         /// <summary>
