@@ -75,6 +75,12 @@ namespace IXVEVO.InstallManager.CSI
         /// </summary>
         public ReturnStatusType StartNetworkDeviceDiscovery(string modelFilter, string address, DeviceDiscoveryType discoveryType)
         {
+            // A search by IP address with no address (the wireless reconfiguration) looks for the
+            // printer of the last install.
+            if (discoveryType.Equals(DeviceDiscoveryType.IPv4Address) && string.IsNullOrEmpty(address) && HasEarlierInstall)
+            {
+                address = m_installData.GetLastInstallIpAddress();
+            }
             m_logger.LogInfo("Discovery by " + discoveryType + ": " + address, LogCat.InstallManager);
             lock (m_discoveryLock)
             {

@@ -367,6 +367,11 @@ namespace IXVEVO.InstallManager.CSI
             {
                 m_stageRunning = false;
             }
+            // The wizard shows its error page for a failed stage only when a user error is recorded.
+            if (status.Equals(ReturnStatusType.FAILED) && !m_userErrors.IsUserErrorPresent)
+            {
+                m_userErrors.SetError(UserError.Unknown);
+            }
             m_logger.LogInfo(eventType + " finished: " + status, LogCat.InstallManager);
             RaiseCompletion(completion(), eventType, status);
             return status;

@@ -1,7 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using IXVEVO.CommonTools.CSI;
+using IXVEVO.InstallConfig.CSI;
 using IXVEVO.InstallManager.CSI;
+using IXVEVO.InstallTools.CSI;
+using IXVEVO.PDUObjects.CSI;
+using Unity.Lifetime;
 using Xunit;
 
 namespace IXVEVO.Tests
@@ -12,6 +19,32 @@ namespace IXVEVO.Tests
     /// </summary>
     public class InstallManagerStateTests
     {
+        /// <summary>
+        /// An install manager of its own on a fresh stand-in PC, with its own config (install data
+        /// in the PC's state folder), connection manager and user errors.
+        /// </summary>
+        static IInstallManager NewInstallManager(out DIContainer container)
+        {
+            string state = TestHost.NewHostState();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
+            container.RegisterInstance<IDIContainer>(container);
+            var singletons = new Dictionary<Type, Type>
+            {
+                { typeof(IConditionChecker), typeof(ConditionChecker) }, { typeof(IInstallerConfig), typeof(InstallerConfig) },
+                { typeof(IPDUProvider), typeof(PDUProvider) }, { typeof(IDriverManagement), typeof(DriverManagement) },
+                { typeof(IUserErrors), typeof(UserErrors) }, { typeof(IConnectionState), typeof(ConnectionState) },
+                { typeof(IXVEVO.ConnectManager.CSI.IConnectionManager), typeof(IXVEVO.ConnectManager.CSI.ConnectionManager) },
+                { typeof(IInstallManager), typeof(IXVEVO.InstallManager.CSI.InstallManager) },
+            };
+            foreach (var singleton in singletons)
+            {
+                container.RegisterType(singleton.Key, singleton.Value, null, new ContainerControlledLifetimeManager());
+            }
+            container.Resolve<IInstallerConfig>().InstallationInfo.InstallDataPathPrefix = state;
+            return container.Resolve<IInstallManager>();
+        }
+
         static ReturnStatusType Discover(IInstallManager installManager, string address)
         {
             using (var complete = new ManualResetEventSlim())
@@ -46,6 +79,32 @@ namespace IXVEVO.Tests
 
             Assert.Equal(ReturnStatusType.COMPLETE, Discover(installManager, "192.0.2.20"));
             Assert.False(installManager.ConnectionState.CheckState(ConnectionStatusType.USB_NEEDS_SWITCH));
+        }
+
+        [Fact]
+        public void ADiscoveryByIPAddressWithoutOneFindsThePrinterOfTheLastInstall()
+        {
+            DIContainer container;
+            var installManager = NewInstallManager(out container);
+            container.Resolve<IInstallData>().CreateData(DeviceConnectionType.WiredNetwork,
+                new Installer_NetworkPrinter { IPv4Address = "192.0.2.20" }, null, "Velvito Calmelix 200");
+            Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
+
+            // As the wizard's wireless reconfiguration presets it.
+            Assert.Equal(ReturnStatusType.COMPLETE, Discover(installManager, null));
+            Assert.Equal("192.0.2.20", installManager.DiscoveredDevices.Single().IPv4Address);
+        }
+
+        [Fact]
+        public void AFailedInstallRecordsAUserErrorSoTheWizardShowsItsErrorPage()
+        {
+            DIContainer container;
+            var installManager = NewInstallManager(out container);
+            Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
+            installManager.ConnectionSelection = DeviceConnectionType.WiredNetwork;
+
+            Assert.Equal(ReturnStatusType.FAILED, installManager.Install(false, null));
+            Assert.True(installManager.IsUserErrorPresent);
         }
     }
 }

@@ -17,11 +17,14 @@ namespace Caliburn.PresentationFramework.Actions
         private static readonly ILog Log = LogManager.GetLog(typeof(ActionInvoker));
 
         /// <summary>
-        /// Parameters get the event args or the source where their type fits, else their default.
+        /// Parameters get the event args or the source where their type fits, else their default,
+        /// unless arguments (from an attached message) gives them for the action and its guards.
         /// Guards are each [Preview] method and a Can+name method or property, if present.
         /// </summary>
-        public static void Invoke(object target, MethodInfo method, DependencyObject source, RoutedEventArgs args)
+        public static void Invoke(object target, MethodInfo method, DependencyObject source, RoutedEventArgs args,
+            Func<MethodInfo, object[]> arguments = null)
         {
+            arguments = arguments ?? (m => Arguments(m, source, args));
             var type = target.GetType();
             var guards = method.GetCustomAttributes(typeof(PreviewAttribute), true)
                 .Cast<PreviewAttribute>().Select(p => p.MethodName).Concat(new[] { "Can" + method.Name }).Distinct();
@@ -29,11 +32,11 @@ namespace Caliburn.PresentationFramework.Actions
             {
                 var guardMethod = type.GetMethods().FirstOrDefault(m => m.Name == guard && m.ReturnType == typeof(bool));
                 var guardProperty = type.GetProperties().FirstOrDefault(p => p.Name == guard && p.PropertyType == typeof(bool));
-                if (guardMethod != null && !(bool)guardMethod.Invoke(target, Arguments(guardMethod, source, args))) return;
+                if (guardMethod != null && !(bool)guardMethod.Invoke(target, arguments(guardMethod))) return;
                 if (guardMethod == null && guardProperty != null && !(bool)guardProperty.GetValue(target, null)) return;
             }
 
-            var parameters = Arguments(method, source, args);
+            var parameters = arguments(method);
             var async = (AsyncActionAttribute)method.GetCustomAttributes(typeof(AsyncActionAttribute), true).FirstOrDefault();
             if (async == null)
             {
