@@ -1,11 +1,13 @@
 // Stand-in Windows PC (not product code): printui.dll's PrintUIEntryW, for IPrintUIAPI
 // (PrintUIAPIMarshaller). It runs the driver and queue commands the product sends against the
-// spooler's tables: /if adds the queue (/b) with its driver (/m, listed in the INF /f) on the port
-// (/r, added when new), /dl deletes a queue, /dd a driver no queue uses; /y, /k and /Xs need the
-// queue. It answers with printui's Win32 codes, and the spooler must be running.
+// spooler's tables: /if adds the queue (/b; a name in use gets " (Copy N)") with its driver (/m,
+// listed in the INF /f) on the port (/r, added when new), /dl deletes a queue, /dd a driver no
+// queue uses; /y, /k and /Xs need the queue. It answers with printui's Win32 codes, and the
+// spooler must be running.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using IXVEVO.PDUObjects.CSI;
 
 namespace WindowsHost
@@ -17,7 +19,6 @@ namespace WindowsHost
         private const int RPC_S_SERVER_UNAVAILABLE = 1722;
         private const int ERROR_UNKNOWN_PRINTER_DRIVER = 1797;
         private const int ERROR_INVALID_PRINTER_NAME = 1801;
-        private const int ERROR_PRINTER_ALREADY_EXISTS = 1802;
         private const int ERROR_PRINTER_DRIVER_IN_USE = 3001;
 
         public int PrintUIEntry(string commandLine)
@@ -26,9 +27,10 @@ namespace WindowsHost
             var args = new Dictionary<string, string>();
             for (int i = 0; i < words.Count; i++)
             {
-                if (words[i].StartsWith("/"))
+                // A switch is a slash and letters; a value may be a local path (/f of the driver store here).
+                if (IsSwitch(words[i]))
                 {
-                    args[words[i]] = i + 1 < words.Count && !words[i + 1].StartsWith("/") ? words[i + 1] : string.Empty;
+                    args[words[i]] = i + 1 < words.Count && !IsSwitch(words[i + 1]) ? words[i + 1] : string.Empty;
                 }
             }
             int code = HostServiceManipulator.State("Spooler") != "Running" ? RPC_S_SERVER_UNAVAILABLE : Run(args);
@@ -87,9 +89,11 @@ namespace WindowsHost
             {
                 return ERROR_UNKNOWN_PRINTER_DRIVER;
             }
-            if (HostTable.Find("printers", name) != null)
+            // A name in use gets " (Copy 1)", " (Copy 2)", ... as on Windows.
+            string given = name;
+            for (int copy = 1; HostTable.Find("printers", name) != null; copy++)
             {
-                return ERROR_PRINTER_ALREADY_EXISTS;
+                name = given + " (Copy " + copy + ")";
             }
             HostTable.Put("drivers", driver, infPath);
             if (HostTable.Find("ports", port) == null)
@@ -98,6 +102,11 @@ namespace WindowsHost
             }
             HostTable.Put("printers", name, driver, port);
             return 0;
+        }
+
+        private static bool IsSwitch(string word)
+        {
+            return Regex.IsMatch(word, "^/[A-Za-z]+$");
         }
 
         private static string Value(Dictionary<string, string> args, string key)

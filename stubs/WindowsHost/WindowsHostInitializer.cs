@@ -1,5 +1,9 @@
 // Stand-in Windows PC (not product code): registers the stand-ins in place of the product's
 // real Windows classes. The starts on this machine add it after the product's registrations.
+// The stand-in PC is Windows 7 SP1 (6.1.7601, Service Pack 1): Environment.OSVersion reads so from
+// the first initializer made, and the kernel32 stand-in's GetVersionExW says the same.
+using System;
+using System.Reflection;
 using IXVEVO.CommonTools.CSI;
 using Unity.Lifetime;
 
@@ -7,6 +11,16 @@ namespace WindowsHost
 {
     public class WindowsHostInitializer : IDIContainerInitializer
     {
+        // Mono keeps Environment.OSVersion in a private static field; its Platform stays, as
+        // Windows Forms picks its X11 driver by it.
+        static WindowsHostInitializer()
+        {
+            ConstructorInfo create = typeof(OperatingSystem).GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, new[] { typeof(PlatformID), typeof(Version), typeof(string) }, null);
+            typeof(Environment).GetField("os", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null,
+                create.Invoke(new object[] { Environment.OSVersion.Platform, new Version(6, 1, 7601, 65536), "Service Pack 1" }));
+        }
+
         public void Initialize(IDIContainer container)
         {
             // PDU stand-ins

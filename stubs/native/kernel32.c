@@ -1,5 +1,5 @@
 /* Stand-in for the Windows kernel32.dll functions that Kernel32Marshaller (IXVEVO.CommonTools.CSI)
- * calls, answering from this Linux machine. Struct layouts are those of the 64-bit Windows headers.
+ * calls, answering from this Linux machine; its version is the stand-in PC's, Windows 7 SP1. Struct layouts are those of the 64-bit Windows headers.
  * Failures set errno to the Windows error code: Mono reads errno for SetLastError imports. */
 #include <errno.h>
 #include <stdint.h>
@@ -102,15 +102,18 @@ void GetNativeSystemInfo(SYSTEM_INFO *si)
     si->dwAllocationGranularity = 65536;
 }
 
-/* Version numbers from the kernel release, as Mono's Environment.OSVersion shows them;
- * an NT workstation with no service pack. */
+/* Windows 7 SP1 (6.1.7601, Service Pack 1), as the stand-in PC's Environment.OSVersion reads;
+ * an NT workstation. */
 BOOL GetVersionExW(OSVERSIONINFOEXW *v)
 {
-    struct utsname u;
+    static const char sp[] = "Service Pack 1";
     if (!v || v->dwOSVersionInfoSize != sizeof *v) return fail(ERROR_INVALID_PARAMETER);
     memset((char *)v + sizeof(DWORD), 0, sizeof *v - sizeof(DWORD));
-    uname(&u);
-    sscanf(u.release, "%u.%u.%u", &v->dwMajorVersion, &v->dwMinorVersion, &v->dwBuildNumber);
+    v->dwMajorVersion = 6;
+    v->dwMinorVersion = 1;
+    v->dwBuildNumber = 7601;
+    for (size_t i = 0; i < sizeof sp; i++) v->szCSDVersion[i] = (WCHAR)sp[i];
+    v->wServicePackMajor = 1;
     v->dwPlatformId = 2;  /* VER_PLATFORM_WIN32_NT */
     v->wProductType = 1;  /* VER_NT_WORKSTATION */
     return 1;

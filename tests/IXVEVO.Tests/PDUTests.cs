@@ -67,14 +67,14 @@ namespace IXVEVO.Tests
 
             Assert.Equal(ReturnStatusType.SUCCESS, engine.PrepareToInstall());
             string storeInf = StoreInfs().Single();
-            Assert.Equal(ReturnStatusType.SUCCESS, engine.Install(null, true));
+            Assert.Equal(ReturnStatusType.SUCCESS, engine.Install(new Installer_NetworkPrinterPort { PortName = "IP_192.0.2.10" }, true));
             Assert.Equal(new[] { "Print Driver" }, engine.InstalledPDUs);
-            Assert.Equal(new[] { "Velvito Calmelix", "Velvito Calmelix PCL 6", "CALMELIX_1" }, HostTable.Read("printers").Single());
-            Assert.Equal("CALMELIX_1", HostTable.Read("ports").Single()[0]);
+            Assert.Equal(new[] { "Velvito Calmelix PCL 6", "Velvito Calmelix PCL 6", "IP_192.0.2.10" }, HostTable.Read("printers").Single());
+            Assert.Equal("IP_192.0.2.10", HostTable.Read("ports").Single()[0]);
 
             // The install manager records the install's port, which the uninstall deletes.
             var installData = container.Resolve<IInstallData>();
-            installData.PrinterPortName = "CALMELIX_1";
+            installData.PrinterPortName = "IP_192.0.2.10";
             installData.CreateData(DeviceConnectionType.WiredNetwork, null, null, "Velvito Calmelix");
 
             Assert.Equal(ReturnStatusType.SUCCESS, engine.Uninstall());
@@ -115,12 +115,11 @@ namespace IXVEVO.Tests
             DIContainer container;
             InstallPDUEngine engine = Engine("DriverPDUEngine", out container);
             // A driver the INF does not list: printui answers ERROR_UNKNOWN_PRINTER_DRIVER.
-            PDUEngineActionItem queue = ((PrintDriverPDU)engine.PDUList.Single()).InstallActions.Single();
-            queue.PrintUICommand = queue.PrintUICommand.Replace("PCL 6", "PCL 5");
+            ((PrintDriverPDU)engine.PDUList.Single()).PrintDriverModelName = "Velvito Calmelix PCL 5";
 
             Assert.Equal(ReturnStatusType.SUCCESS, engine.PrepareToInstall());
-            Assert.Equal(ReturnStatusType.GENERAL_ERROR, engine.Install(null, true));
-            Assert.Contains("PCL 5\" /r \"CALMELIX_1\" /f", Record());
+            Assert.Equal(ReturnStatusType.GENERAL_ERROR, engine.Install(new Installer_NetworkPrinterPort { PortName = "IP_192.0.2.10" }, true));
+            Assert.Contains("PCL 5\" /r \"IP_192.0.2.10\" /f", Record());
             Assert.Contains("/q -> 1797", Record());
             Assert.Empty(engine.InstalledPDUs);
             Assert.Empty(HostTable.Read("printers"));

@@ -49,9 +49,10 @@ namespace IXVEVO.Tests
 
             Assert.Contains(Driver, Table("drivers"));
             Assert.Contains(port, Table("ports"));
-            Assert.Contains(Driver, Table("printers"));
+            Assert.Contains(Driver + "\t" + port, Table("printers"));
             Assert.Contains(Software, Table("msi"));
             Assert.Contains("<PrinterPortName>" + port + "</PrinterPortName>", InstallData());
+            Assert.Contains("<PrinterFriendlyName>" + Driver + "</PrinterFriendlyName>", InstallData());
         }
 
         [Fact]
@@ -83,8 +84,9 @@ namespace IXVEVO.Tests
 
             Assert.Equal(0, Silent("/AcceptEULA", "/USB"));
 
+            // The driver is pre-installed; its queue comes when the printer is plugged in.
             Assert.Contains("difx preinstall", File.ReadAllText(Path.Combine(m_state, "record.log")));
-            Assert.Contains(Driver, Table("drivers"));
+            Assert.Equal(string.Empty, Table("printers"));
             Assert.DoesNotContain("IP_", Table("ports"));
             Assert.Contains(Software, Table("msi"));
             Assert.Contains("<ConnectionType>USB</ConnectionType>", InstallData());
@@ -101,16 +103,18 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void UninstallRemovesWhatTheInstallLeft()
+        public void UninstallRemovesWhatTheInstallsOfTwoPrintersLeft()
         {
             m_state = TestHost.NewHostState();
             Assert.Equal(0, Silent("/AcceptEULA", "/IPv4=192.0.2.20"));
+            Assert.Equal(0, Silent("/AcceptEULA", "/IPv4=192.0.2.10"));
+            Assert.Contains(Driver + "\tIP_192.0.2.10", Table("printers"));
 
             Assert.Equal(0, Silent("/Uninstall"));
 
             Assert.DoesNotContain(Driver, Table("drivers"));
             Assert.Equal(string.Empty, Table("printers").Trim());
-            Assert.DoesNotContain("IP_192.0.2.20", Table("ports"));
+            Assert.Equal(string.Empty, Table("ports").Trim());
             Assert.DoesNotContain(Software, Table("msi"));
             Assert.Null(InstallData());
         }
