@@ -39,6 +39,7 @@ namespace WindowsHost
             container.RegisterType(typeof(IXVEVO.ConnectManager.CSI.ISdiSdk), typeof(HostSdiSdk));
             container.RegisterType(typeof(IXVEVO.ConnectManager.CSI.IWifiApi), typeof(HostWifiApi));
             container.RegisterType(typeof(INetworkIPChecker), typeof(HostNetworkIPChecker));
+            container.RegisterType(typeof(IDeviceSwitchMarshaller), typeof(HostDeviceSwitch));
 
             // SW chooser stand-ins
             container.RegisterType(typeof(IProcessStart), typeof(HostProcessStart));

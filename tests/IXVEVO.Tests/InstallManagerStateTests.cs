@@ -1,7 +1,11 @@
 using System;
+using System.IO;
 using System.Threading;
 using IXVEVO.CommonTools.CSI;
+using IXVEVO.InstallConfig.CSI;
 using IXVEVO.InstallManager.CSI;
+using IXVEVO.InstallTools.CSI;
+using Unity.Lifetime;
 using Xunit;
 
 namespace IXVEVO.Tests
@@ -46,6 +50,32 @@ namespace IXVEVO.Tests
 
             Assert.Equal(ReturnStatusType.COMPLETE, Discover(installManager, "192.0.2.20"));
             Assert.False(installManager.ConnectionState.CheckState(ConnectionStatusType.USB_NEEDS_SWITCH));
+        }
+
+        [Fact]
+        public void SmartInstallDeviceIsReportedSwitchedToItsPrinterModeAndItsEndPointRemoved()
+        {
+            string usb = Path.Combine(TestHost.NewHostState(), "usb.txt");
+            File.WriteAllText(usb, "USBSTOR\\CDROM&VEN_VELVITO&PROD_SMART_INSTALL\\5&2A1B3C&0&1\tSMARTINSTALL\\Velvito Calmelix 200\n");
+            // A configuration of its own that sets SupportsSmartInstall.
+            var container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
+            container.RegisterType(typeof(IConditionChecker), typeof(ConditionChecker), null, new ContainerControlledLifetimeManager());
+            container.RegisterType(typeof(IInstallerConfig), typeof(InstallerConfig), null, new ContainerControlledLifetimeManager());
+            container.RegisterType(typeof(IInstallManager), typeof(InstallManager.CSI.InstallManager), null, new ContainerControlledLifetimeManager());
+            container.Resolve<IInstallerConfig>().ProductInfo.SupportsSmartInstall = true;
+            var installManager = container.Resolve<IInstallManager>();
+            Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
+
+            Assert.True(installManager.IsSmartInstallDeviceConnected(true));
+            Assert.True(installManager.ConnectionState.CheckState(ConnectionStatusType.SmartInstallDevice));
+
+            Assert.True(installManager.SwitchConnectedSmartInstallDevice());
+            Assert.Contains("\tUSB\\VID_F0E1&PID_0A02&REV_0100&MI_00", File.ReadAllText(usb));
+            Assert.False(installManager.IsSmartInstallDeviceConnected(true));
+            Assert.False(installManager.ConnectionState.CheckState(ConnectionStatusType.SmartInstallDevice));
+
+            Assert.Equal(ReturnStatusType.FinishedSuccess, installManager.RemovePrintEndPointsForSmartInstall());
+            Assert.Equal(string.Empty, File.ReadAllText(usb).Trim());
         }
     }
 }
