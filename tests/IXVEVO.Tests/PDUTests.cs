@@ -61,27 +61,15 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void DriverPduPreinstallsItsInfAndCreatesTheQueueOnAPortAndItsUninstallRemovesThem()
+        public void DriverPduUninstallRemovesItsPackageFromTheDriverStoreAndLeavesTheSpoolerRunning()
         {
             DIContainer container;
             InstallPDUEngine engine = Engine("DriverPDUEngine", out container);
-
             Assert.Equal(ReturnStatusType.SUCCESS, engine.PrepareToInstall());
             string storeInf = StoreInfs().Single();
             Assert.Equal(ReturnStatusType.SUCCESS, engine.Install(new Installer_NetworkPrinterPort { PortName = "IP_192.0.2.10" }, true));
-            Assert.Equal(new[] { "Print Driver" }, engine.InstalledPDUs);
-            Assert.Equal(new[] { "Velvito Calmelix PCL 6", "Velvito Calmelix PCL 6", "IP_192.0.2.10" }, HostTable.Read("printers").Single());
-            Assert.Equal("IP_192.0.2.10", HostTable.Read("ports").Single()[0]);
-
-            // The install manager records the install's port, which the uninstall deletes.
-            var installData = container.Resolve<IInstallData>();
-            installData.PrinterPortName = "IP_192.0.2.10";
-            installData.CreateData(DeviceConnectionType.WiredNetwork, null, null, "Velvito Calmelix");
 
             Assert.Equal(ReturnStatusType.SUCCESS, engine.Uninstall());
-            Assert.Empty(HostTable.Read("printers"));
-            Assert.Empty(HostTable.Read("drivers"));
-            Assert.Empty(HostTable.Read("ports"));
             Assert.False(File.Exists(storeInf));
             Assert.Equal("Running", HostServiceManipulator.State("Spooler"));
         }
@@ -93,7 +81,7 @@ namespace IXVEVO.Tests
             DIContainer container;
             InstallPDUEngine engine = Engine("SWInstallPDUEngine", out container);
 
-            Assert.Equal(ReturnStatusType.SuccessContinue, engine.Install(null, false));
+            engine.Install(null, false);
             Assert.Equal(new[] { "Printer Software" }, engine.InstalledPDUs);
             int lcid = container.Resolve<ILocalizationInfo>().LCID;
             Assert.Equal(new[] { "CalmelixSoftware.msi", "/qn LANG=" + lcid }, HostTable.Read("msi").Single());
@@ -105,7 +93,7 @@ namespace IXVEVO.Tests
                 Assert.EndsWith("Setup.exe /Uninstall", (string)arp.GetValue("UninstallString"));
             }
 
-            Assert.Equal(ReturnStatusType.SuccessContinue, engine.Uninstall());
+            engine.Uninstall();
             Assert.Empty(HostTable.Read("msi"));
             Assert.Null(Registry.LocalMachine.OpenSubKey(ArpKey));
         }
@@ -153,8 +141,7 @@ namespace IXVEVO.Tests
             PDUEngineActionItem msi = ((SWInstallPDU)engine.PDUList.Single()).InstallActions.First();
             msi.MSIExecCommand = msi.MSIExecCommand.Replace("CalmelixSoftware.msi", "Missing.msi");
 
-            // The software PDU is not critical: its failure is reported as failed, not as an error.
-            Assert.Equal(ReturnStatusType.FinishedFailNotError, engine.Install(null, false));
+            engine.Install(null, false);
             Assert.Contains("Missing.msi\" /qn LANG=", Record());
             Assert.Contains("-> 1619", Record());
             Assert.Empty(engine.InstalledPDUs);

@@ -30,6 +30,12 @@ namespace IXVEVO.Tests
             return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         }
 
+        /// <summary>The installer's log, which a run under this test writes to the state folder ($TMPDIR).</summary>
+        string Log()
+        {
+            return File.ReadAllText(Path.Combine(m_state, "jalrevioInstaller.log"));
+        }
+
         string InstallData()
         {
             string path = Path.Combine(m_state, "InstallData", "InstallDataCALMELIX01.xml");
@@ -93,13 +99,23 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void NeitherUsbNorAnAddressFails()
+        public void AcceptedEulaWithNeitherUsbNorAnAddressFailsForTheMissingConnectionType()
         {
             m_state = TestHost.NewHostState();
 
             Assert.Equal(1, Silent("/AcceptEULA"));
-            Assert.Equal(1, Silent());
-            Assert.Equal(string.Empty, Table("msi"));
+            Assert.Contains("missing connectiontype", Log());
+        }
+
+        [Fact]
+        public void InstallWithoutAcceptEulaFailsBeforeReadingTheAddress()
+        {
+            m_state = TestHost.NewHostState();
+
+            Assert.Equal(1, Silent("/IPv4=192.0.2.10"));
+            Assert.DoesNotContain("IPv4: 192.0.2.10", Log());
+            Assert.DoesNotContain("missing connectiontype", Log());
+            Assert.Equal(string.Empty, Table("ports"));
         }
 
         [Fact]

@@ -41,6 +41,8 @@ namespace IXVEVO.Tests
                 UseShellExecute = false,
             };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // The run's log ($TMPDIR/jalrevioInstaller.log) goes to the stand-in PC's state folder.
+            psi.EnvironmentVariables["TMPDIR"] = Environment.GetEnvironmentVariable(WindowsHost.HostState.Variable) ?? Path.GetTempPath();
             using (var process = Process.Start(psi))
             {
                 if (!process.WaitForExit(300000))
