@@ -13,6 +13,7 @@
 #include <sys/stat.h>
 #include <time.h>
 #include <unistd.h>
+#include "hoststate.h"
 
 typedef int BOOL;
 typedef uint32_t DWORD;
@@ -25,24 +26,6 @@ typedef uint16_t WCHAR;
 #define ERROR_INSUFFICIENT_BUFFER 122
 #define ERROR_ALREADY_EXISTS 183
 #define ERROR_DRIVER_PACKAGE_NOT_IN_STORE 0xE0000302
-
-static void state_path(char *out, size_t size, const char *name)
-{
-    const char *dir = getenv("IXVEVO_HOST_STATE");
-    const char *tmp = getenv("TMPDIR");
-    if (dir && *dir) snprintf(out, size, "%s/%s", dir, name);
-    else snprintf(out, size, "%s/ixvevo-host/%s", tmp && *tmp ? tmp : "/tmp", name);
-}
-
-static void record(const char *what, const char *path, const char *to)
-{
-    char log[1024], stamp[32];
-    time_t now = time(NULL);
-    state_path(log, sizeof log, "record.log");
-    strftime(stamp, sizeof stamp, "%Y-%m-%dT%H:%M:%S", localtime(&now));
-    FILE *f = fopen(log, "a");
-    if (f) { fprintf(f, "%s difx %s %s%s%s\n", stamp, what, path, to ? " -> " : "", to ? to : ""); fclose(f); }
-}
 
 /* A UTF-16 Windows path as a local UTF-8 path in out. */
 static void local_path(const WCHAR *s, char *out, size_t size)
@@ -142,7 +125,7 @@ DWORD DriverPackagePreinstallW(const WCHAR *infPath, DWORD flags)
     if (f) fclose(f);
     free(text);
     if (!f || written != (size_t)len) return ERROR_ACCESS_DENIED;
-    record("preinstall", inf, copy);
+    record("difx preinstall %s -> %s", inf, copy);
     return ERROR_SUCCESS;
 }
 
@@ -171,6 +154,6 @@ DWORD DriverPackageUninstallW(const WCHAR *infPath, DWORD flags, void *installer
     unlink(copy);
     *strrchr(copy, '/') = 0;
     rmdir(copy);
-    record("uninstall", inf, NULL);
+    record("difx uninstall %s", inf);
     return ERROR_SUCCESS;
 }

@@ -8,6 +8,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include "hoststate.h"
 
 typedef int BOOL;
 typedef uint32_t DWORD;
@@ -17,24 +18,6 @@ typedef struct { DWORD cbSize; uint8_t ClassGuid[16]; DWORD DevInst; uintptr_t R
 #define SPDRP_HARDWAREID 1
 static char g_ids[MAX_DEVICES][512], g_hwids[MAX_DEVICES][512];
 static int g_count;
-
-static void state_path(char *out, size_t size, const char *name)
-{
-    const char *dir = getenv("IXVEVO_HOST_STATE");
-    const char *tmp = getenv("TMPDIR");
-    if (dir && *dir) snprintf(out, size, "%s/%s", dir, name);
-    else snprintf(out, size, "%s/ixvevo-host/%s", tmp && *tmp ? tmp : "/tmp", name);
-}
-
-static void record(const char *what, const char *id)
-{
-    char path[1024], stamp[32];
-    time_t now = time(NULL);
-    state_path(path, sizeof path, "record.log");
-    strftime(stamp, sizeof stamp, "%Y-%m-%dT%H:%M:%S", localtime(&now));
-    FILE *f = fopen(path, "a");
-    if (f) { fprintf(f, "%s %s %s\n", stamp, what, id); fclose(f); }
-}
 
 static void load(void)
 {
@@ -116,7 +99,7 @@ BOOL SetupDiRemoveDevice(void *set, SP_DEVINFO_DATA *data)
     for (int j = 0; f && j < g_count; j++)
         if (j != i && g_ids[j][0]) fprintf(f, "%s\t%s\n", g_ids[j], g_hwids[j]);
     if (f) fclose(f);
-    record("usb remove", g_ids[i]);
+    record("usb remove %s", g_ids[i]);
     g_ids[i][0] = 0;
     return 1;
 }
@@ -126,6 +109,6 @@ DWORD CMP_WaitNoPendingInstallEvents(DWORD timeout) { return 0; }
 DWORD CM_Reenumerate_DevNode_Ex(DWORD devInst, DWORD flags, void *machine)
 {
     int i = index_of(devInst);
-    record("usb reenumerate", i < 0 ? "?" : g_ids[i]);
+    record("usb reenumerate %s", i < 0 ? "?" : g_ids[i]);
     return 0;
 }

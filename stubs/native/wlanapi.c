@@ -19,6 +19,7 @@
 #include <string.h>
 #include <sys/stat.h>
 #include <time.h>
+#include "hoststate.h"
 
 typedef int BOOL;
 typedef uint8_t UCHAR;
@@ -67,24 +68,6 @@ static int g_client;
 static struct { char ssid[33]; DWORD auth, cipher, frequency; UCHAR ie[1024]; ULONG ieSize; } g_bss[MAX_BSS];
 static int g_bssCount;
 static char g_onSsid[33], g_onProfile[256];
-
-static void state_path(char *out, size_t size, const char *name)
-{
-    const char *dir = getenv("IXVEVO_HOST_STATE");
-    const char *tmp = getenv("TMPDIR");
-    if (dir && *dir) snprintf(out, size, "%s/%s", dir, name);
-    else snprintf(out, size, "%s/ixvevo-host/%s", tmp && *tmp ? tmp : "/tmp", name);
-}
-
-static void record(const char *what, const char *name)
-{
-    char path[1024], stamp[32];
-    time_t now = time(NULL);
-    state_path(path, sizeof path, "record.log");
-    strftime(stamp, sizeof stamp, "%Y-%m-%dT%H:%M:%S", localtime(&now));
-    FILE *f = fopen(path, "a");
-    if (f) { fprintf(f, "%s %s %s\n", stamp, what, name); fclose(f); }
-}
 
 /* Splits a line at tabs in place; returns the number of fields. */
 static int fields(char *line, char **out, int max)
@@ -153,7 +136,7 @@ static void save(const char *what, const char *name)
     state_path(path, sizeof path, "wlanstate.txt");
     FILE *file = fopen(path, "w");
     if (file) { if (g_onSsid[0]) fprintf(file, "connected\t%s\t%s\n", g_onSsid, g_onProfile); fclose(file); }
-    record(what, name);
+    record("%s %s", what, name);
 }
 
 static int find_bss(const char *ssid)
@@ -452,7 +435,7 @@ DWORD WlanSetProfile(void *client, const GUID *guid, DWORD flags, const char *pr
     if (!f) return ERROR_INVALID_PARAMETER;
     fputs(profileXml, f);
     fclose(f);
-    record("wlan set profile", name);
+    record("wlan set profile %s", name);
     return 0;
 }
 
