@@ -1,14 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.InstallConfig.CSI;
 using IXVEVO.InstallManager.CSI;
-using IXVEVO.InstallTools.CSI;
-using IXVEVO.PDUObjects.CSI;
-using Unity.Lifetime;
 using Xunit;
 
 namespace IXVEVO.Tests
@@ -19,32 +15,6 @@ namespace IXVEVO.Tests
     /// </summary>
     public class InstallManagerStateTests
     {
-        /// <summary>
-        /// An install manager of its own on a fresh stand-in PC, with its own config (install data
-        /// in the PC's state folder), connection manager and user errors.
-        /// </summary>
-        static IInstallManager NewInstallManager(out DIContainer container)
-        {
-            string state = TestHost.NewHostState();
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
-            container.RegisterInstance<IDIContainer>(container);
-            var singletons = new Dictionary<Type, Type>
-            {
-                { typeof(IConditionChecker), typeof(ConditionChecker) }, { typeof(IInstallerConfig), typeof(InstallerConfig) },
-                { typeof(IPDUProvider), typeof(PDUProvider) }, { typeof(IDriverManagement), typeof(DriverManagement) },
-                { typeof(IUserErrors), typeof(UserErrors) }, { typeof(IConnectionState), typeof(ConnectionState) },
-                { typeof(IXVEVO.ConnectManager.CSI.IConnectionManager), typeof(IXVEVO.ConnectManager.CSI.ConnectionManager) },
-                { typeof(IInstallManager), typeof(IXVEVO.InstallManager.CSI.InstallManager) },
-            };
-            foreach (var singleton in singletons)
-            {
-                container.RegisterType(singleton.Key, singleton.Value, null, new ContainerControlledLifetimeManager());
-            }
-            container.Resolve<IInstallerConfig>().InstallationInfo.InstallDataPathPrefix = state;
-            return container.Resolve<IInstallManager>();
-        }
-
         static ReturnStatusType Discover(IInstallManager installManager, string address)
         {
             using (var complete = new ManualResetEventSlim())
@@ -84,8 +54,8 @@ namespace IXVEVO.Tests
         [Fact]
         public void ADiscoveryByIPAddressWithoutOneFindsThePrinterOfTheLastInstall()
         {
-            DIContainer container;
-            var installManager = NewInstallManager(out container);
+            DIContainer container = TestHost.NewInstallerContainer();
+            var installManager = container.Resolve<IInstallManager>();
             container.Resolve<IInstallData>().CreateData(DeviceConnectionType.WiredNetwork,
                 new Installer_NetworkPrinter { IPv4Address = "192.0.2.20" }, null, "Velvito Calmelix 200");
             Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
@@ -98,8 +68,8 @@ namespace IXVEVO.Tests
         [Fact]
         public void AFailedInstallRecordsAUserErrorSoTheWizardShowsItsErrorPage()
         {
-            DIContainer container;
-            var installManager = NewInstallManager(out container);
+            DIContainer container = TestHost.NewInstallerContainer();
+            var installManager = container.Resolve<IInstallManager>();
             Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
             installManager.ConnectionSelection = DeviceConnectionType.WiredNetwork;
 
@@ -110,15 +80,12 @@ namespace IXVEVO.Tests
         [Fact]
         public void SmartInstallDeviceIsReportedSwitchedToItsPrinterModeAndItsEndPointRemoved()
         {
-            string usb = Path.Combine(TestHost.NewHostState(), "usb.txt");
-            File.WriteAllText(usb, "USBSTOR\\CDROM&VEN_VELVITO&PROD_SMART_INSTALL\\5&2A1B3C&0&1\tSMARTINSTALL\\Velvito Calmelix 200\n");
-            // A configuration of its own that sets SupportsSmartInstall.
-            var container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
-            container.RegisterType(typeof(IConditionChecker), typeof(ConditionChecker), null, new ContainerControlledLifetimeManager());
-            container.RegisterType(typeof(IInstallerConfig), typeof(InstallerConfig), null, new ContainerControlledLifetimeManager());
-            container.RegisterType(typeof(IInstallManager), typeof(InstallManager.CSI.InstallManager), null, new ContainerControlledLifetimeManager());
-            container.Resolve<IInstallerConfig>().ProductInfo.SupportsSmartInstall = true;
+            DIContainer container = TestHost.NewInstallerContainer();
             var installManager = container.Resolve<IInstallManager>();
+            string usb = WindowsHost.HostState.PathOf("usb.txt");
+            File.WriteAllText(usb, "USBSTOR\\CDROM&VEN_VELVITO&PROD_SMART_INSTALL\\5&2A1B3C&0&1\tSMARTINSTALL\\Velvito Calmelix 200\n");
+            // Its configuration sets SupportsSmartInstall.
+            container.Resolve<IInstallerConfig>().ProductInfo.SupportsSmartInstall = true;
             Assert.Equal(ReturnStatusType.COMPLETE, installManager.Initialize());
 
             Assert.True(installManager.IsSmartInstallDeviceConnected(true));

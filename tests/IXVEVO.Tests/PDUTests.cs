@@ -4,10 +4,8 @@ using System.IO;
 using System.Linq;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.InstallConfig.CSI;
-using IXVEVO.InstallTools.CSI;
 using IXVEVO.PDUObjects.CSI;
 using Microsoft.Win32;
-using Unity.Lifetime;
 using WindowsHost;
 using Xunit;
 
@@ -22,22 +20,14 @@ namespace IXVEVO.Tests
         const string ArpKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{CALMELIX01}";
 
         /// <summary>
-        /// The engine of that class from the installer's container, set up from the shipped config's
-        /// engine item and activated as the install manager does, on a fresh stand-in PC. It has a
-        /// config of its own (so a test may change an action), installed from the installer's folder,
-        /// with the install data in the stand-in PC's state folder.
+        /// The engine of that class from a new installer container (TestHost.NewInstallerContainer: a
+        /// config of its own, so a test may change an action), set up from the shipped config's engine
+        /// item and activated as the install manager does.
         /// </summary>
         static InstallPDUEngine Engine(string className, out DIContainer container)
         {
-            string state = TestHost.NewHostState();
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            container = new DIContainer(TestHost.Container.UnityContainer.CreateChildContainer());
-            container.RegisterType(typeof(IConditionChecker), typeof(ConditionChecker), null, new ContainerControlledLifetimeManager());
-            container.RegisterType(typeof(IInstallerConfig), typeof(InstallerConfig), null, new ContainerControlledLifetimeManager());
-            container.RegisterType(typeof(IPDUProvider), typeof(PDUProvider), null, new ContainerControlledLifetimeManager());
-            container.RegisterType(typeof(IDriverManagement), typeof(DriverManagement), null, new ContainerControlledLifetimeManager());
+            container = TestHost.NewInstallerContainer();
             var config = container.Resolve<IInstallerConfig>();
-            config.InstallationInfo.InstallDataPathPrefix = state;
 
             PDUEngineItem item = config.PDUEngineItems.Single(e => e.ClassName == className);
             var engine = container.Resolve<InstallPDUEngine>(item.ClassName);

@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using IXVEVO.App.CSI;
 using IXVEVO.CommonTools.CSI;
+using IXVEVO.InstallConfig.CSI;
+using IXVEVO.InstallManager.CSI;
+using IXVEVO.InstallTools.CSI;
+using IXVEVO.PDUObjects.CSI;
+using Unity.Lifetime;
 
 namespace IXVEVO.Tests
 {
@@ -21,6 +27,33 @@ namespace IXVEVO.Tests
         });
 
         public static DIContainer Container { get { return s_container.Value; } }
+
+        /// <summary>
+        /// A child of the installer's container on a fresh stand-in PC, run from the installer's folder,
+        /// with its own config (install data in the PC's state folder), PDUs, user errors, connection
+        /// manager and install manager.
+        /// </summary>
+        public static DIContainer NewInstallerContainer()
+        {
+            string state = NewHostState();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            var container = new DIContainer(Container.UnityContainer.CreateChildContainer());
+            container.RegisterInstance<IDIContainer>(container);
+            var singletons = new Dictionary<Type, Type>
+            {
+                { typeof(IConditionChecker), typeof(ConditionChecker) }, { typeof(IInstallerConfig), typeof(InstallerConfig) },
+                { typeof(IPDUProvider), typeof(PDUProvider) }, { typeof(IDriverManagement), typeof(DriverManagement) },
+                { typeof(IUserErrors), typeof(UserErrors) }, { typeof(IConnectionState), typeof(ConnectionState) },
+                { typeof(IXVEVO.ConnectManager.CSI.IConnectionManager), typeof(IXVEVO.ConnectManager.CSI.ConnectionManager) },
+                { typeof(IInstallManager), typeof(IXVEVO.InstallManager.CSI.InstallManager) },
+            };
+            foreach (var singleton in singletons)
+            {
+                container.RegisterType(singleton.Key, singleton.Value, null, new ContainerControlledLifetimeManager());
+            }
+            container.Resolve<IInstallerConfig>().InstallationInfo.InstallDataPathPrefix = state;
+            return container;
+        }
 
         /// <summary>A fresh state folder for the stand-in PC, set for this process and its children.</summary>
         public static string NewHostState()
