@@ -58,17 +58,6 @@ static DWORD utf16(const char *s, WCHAR *out)
     return n;
 }
 
-/* The file's bytes (malloc'd, length in *len), or NULL. */
-static char *read_file(const char *path, long *len)
-{
-    FILE *f = fopen(path, "rb");
-    char *data = NULL;
-    if (f && fseek(f, 0, SEEK_END) == 0 && (*len = ftell(f)) >= 0 && fseek(f, 0, SEEK_SET) == 0 && (data = malloc(*len + 1)))
-        if (fread(data, 1, *len, f) != (size_t)*len) { free(data); data = NULL; }
-    if (f) fclose(f);
-    return data;
-}
-
 static const char *base_name(const char *path)
 {
     const char *slash = strrchr(path, '/');

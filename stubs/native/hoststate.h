@@ -1,6 +1,6 @@
 /* The stand-in PC's state folder for the native stand-ins, as HostState (stubs/WindowsHost) has it:
  * IXVEVO_HOST_STATE, default <temp>/ixvevo-host. record() appends a time-stamped line, printf-style,
- * to its record.log. */
+ * to its record.log; read_file() reads a whole file. */
 #include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -29,4 +29,19 @@ static void record(const char *format, ...)
     fputc('\n', f);
     va_end(args);
     fclose(f);
+}
+
+/* The file's bytes, NUL-terminated (malloc'd; their count in *len when len is given), or NULL. */
+static inline char *read_file(const char *path, long *len)
+{
+    FILE *f = fopen(path, "rb");
+    char *data = NULL;
+    long size = -1;
+    if (f && fseek(f, 0, SEEK_END) == 0 && (size = ftell(f)) >= 0 && fseek(f, 0, SEEK_SET) == 0 && (data = malloc(size + 1))) {
+        if (fread(data, 1, size, f) != (size_t)size) { free(data); data = NULL; }
+        else data[size] = 0;
+    }
+    if (f) fclose(f);
+    if (len) *len = size;
+    return data;
 }

@@ -189,15 +189,7 @@ static char *read_profile(const char *name)
     char path[1024], file[1300];
     state_path(path, sizeof path, "wlanprofiles");
     snprintf(file, sizeof file, "%s/%s.xml", path, name);
-    FILE *f = fopen(file, "rb");
-    if (!f) return NULL;
-    fseek(f, 0, SEEK_END);
-    long size = ftell(f);
-    char *xml = calloc(1, size + 1);
-    rewind(f);
-    if (fread(xml, 1, size, f) != (size_t)size) { free(xml); xml = NULL; }
-    fclose(f);
-    return xml;
+    return read_file(file, NULL);
 }
 
 /* The stored profile names, sorted; *count of them. */
