@@ -48,6 +48,12 @@ namespace IXVEVO.Tests
             // NotIf="IsServerOS" on a workstation
             Assert.Equal(new[] { "Support", "Tools" }, config.NavPageItems.Select(p => p.Name));
             Assert.Contains(config.PDUItems, p => p.Name == "Printer Software");
+            // The agree page's EULA, privacy and internet-usage links show these files' text.
+            var info = config.InstallationInfo;
+            foreach (var item in new[] { info.EulaLaunchItem, info.FiViSpiInfoLaunchItem, info.InternetInfoLaunchItem })
+            {
+                Assert.NotEmpty(File.ReadAllText(item.FileName).Trim());
+            }
         }
 
         [Fact]

@@ -1,13 +1,20 @@
+using System;
+using System.IO;
 using System.Reflection;
+using System.Threading;
+using Caliburn.Core;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.DeviceCommunication.CSI;
+using IXVEVO.InstallConfig.CSI;
+using IXVEVO.InstallManager.CSI;
 using IXVEVO.UserInterface.CSI.ViewModel;
 using Xunit;
 
 namespace IXVEVO.Tests
 {
     /// <summary>
-    /// The wizard (WPF) does not run here; its manual wireless page's passkey rule needs no window.
+    /// The wizard (WPF) does not run here; its view model and pages run without a window, driven as
+    /// its views' action messages drive them.
     /// </summary>
     public class WizardTests
     {
@@ -32,6 +39,69 @@ namespace IXVEVO.Tests
 
             Assert.Equal(valid, (bool)isValid.Invoke(page, null));
             Assert.Equal(!valid && type != WiFiEncryptionType.WE_Unknown, page.PassKeyInvalid);
+        }
+
+        /// <summary>
+        /// The wizard's view model as CSIView builds it, on the relaunch after a network install of
+        /// 192.0.2.20; pages come from Caliburn's container, as App hands it in.
+        /// </summary>
+        static CSIViewModel ReLaunchedWizard()
+        {
+            DIContainer container = TestHost.NewInstallerContainer();
+            container.Resolve<IInstallData>().CreateData(DeviceConnectionType.WiredNetwork,
+                new Installer_NetworkPrinter { IPv4Address = "192.0.2.20" }, null, "Velvito Calmelix 200");
+            var wizard = new CSIViewModel(container.Resolve<ILogger>(), container.Resolve<IInstallManager>(), container.Resolve<IInstallOptions>(),
+                new SimpleContainer(), container.Resolve<IProcessStart>());
+            Assert.Equal("ReLaunchPage", wizard.CurrentPage.PageName);
+            return wizard;
+        }
+
+        static void WaitForPage(CSIViewModel wizard, string pageName)
+        {
+            for (int i = 0; i < 300 && wizard.CurrentPage.PageName != pageName; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(pageName, wizard.CurrentPage.PageName);
+        }
+
+        [Fact]
+        public void ReLaunchBonusPackChoiceStartsTheDefaultFlowOnNext()
+        {
+            CSIViewModel wizard = ReLaunchedWizard();
+            ((ReLaunchPageViewModel)wizard.CurrentPage).RadioBonusPackSelected(true);
+            wizard.GoToNextPage();
+
+            Assert.Equal("AgreeToInstallPage", wizard.CurrentPage.PageName);
+        }
+
+        /// <summary>
+        /// The wireless reconfiguration's discovery finds the installed printer; its page opens the
+        /// configured help, searches again, and a stopped search ends on the same page.
+        /// </summary>
+        [Fact]
+        public void PrintersFoundPageOffersHelpAndSearchAgainAndStopEndsTheSearch()
+        {
+            CSIViewModel wizard = ReLaunchedWizard();
+            ((ReLaunchPageViewModel)wizard.CurrentPage).RadioReConfigWireless(true);
+            wizard.GoToNextPage();
+            wizard.GoToNextPage();
+            var discovery = (DiscoveryProgressPageViewModel)wizard.CurrentPage;
+            discovery.UpdateProgress();
+            WaitForPage(wizard, "NetworkPrintersFoundPage");
+
+            Assert.True(wizard.CanLaunchHelpWizard());
+            wizard.LaunchHelpWizard();
+            string record = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable(WindowsHost.HostState.Variable), "record.log"));
+            Assert.Contains("open https://support.printvendor.example/calmelix/help/wired", record);
+
+            ((NetworkPrintersFoundPageViewModel)wizard.CurrentPage).SearchAgain();
+            Assert.Same(discovery, wizard.CurrentPage);
+            discovery.UpdateProgress();
+            discovery.StopSearch();
+            Assert.True(discovery.HideStopSearchButton);
+            WaitForPage(wizard, "NetworkPrintersFoundPage");
+            Assert.True(wizard.ViewModelInstallManager.LastDeviceDiscoveryStopped);
         }
     }
 }

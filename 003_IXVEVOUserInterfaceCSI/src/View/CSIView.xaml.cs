@@ -154,11 +154,12 @@ namespace IXVEVO.UserInterface.CSI.View
         }
 
         /// <summary>
-        /// UnSelect Items in the Navigation Pages
+        /// UnSelect Items in the Navigation Pages. The flag is set only when a selection is
+        /// cleared, since only then does a SelectionChanged come to NavButtonSelected to clear it.
         /// </summary>
         private void UnSelectNavigationPages()
         {
-            m_csiViewModel.NavigationPagesUnSelectAll = true;
+            m_csiViewModel.NavigationPagesUnSelectAll = MoreOptionsList.SelectedItems.Count > 0;
             MoreOptionsList.UnselectAll();
         }
 

@@ -204,7 +204,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         /// </summary>
         public void SignalStrengthSort()
         {
-            SortColumn("SignalStrength");
+            SortColumn("AccessPointSignalStrength");
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         /// </summary>
         public void EncryptionTypeSort()
         {
-            SortColumn("EncryptionType");
+            SortColumn("AccessPointEncryptionTypeString");
         }
 
         /// <summary>
