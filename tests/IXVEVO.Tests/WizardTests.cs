@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -92,7 +91,7 @@ namespace IXVEVO.Tests
 
             Assert.True(wizard.CanLaunchHelpWizard());
             wizard.LaunchHelpWizard();
-            string record = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable(WindowsHost.HostState.Variable), "record.log"));
+            string record = File.ReadAllText(WindowsHost.HostState.PathOf("record.log"));
             Assert.Contains("open https://support.printvendor.example/calmelix/help/wired", record);
 
             ((NetworkPrintersFoundPageViewModel)wizard.CurrentPage).SearchAgain();
