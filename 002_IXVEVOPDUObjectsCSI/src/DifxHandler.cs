@@ -154,6 +154,9 @@ namespace IXVEVO.PDUObjects.CSI
             var serviceWasRunning = m_serviceManipulator.StopService("Spooler", 30, 10);
             m_logger.LogInfo("Tried to stop spooler: " + serviceWasRunning, LogCat.PDUPrintDriver);
 
+            try
+            {
+
             foreach (String infFileName in infFileNames)
             {
 
@@ -201,10 +204,13 @@ namespace IXVEVO.PDUObjects.CSI
                     }
                 }
             }
-            // Reached on every path that does not throw. An exception earlier in the method skips
-            // this and leaves the spooler stopped.
-            var serviceRestarted = m_serviceManipulator.StartService("Spooler", 30, 10);
-            m_logger.LogInfo("Tried to start spooler: " + serviceRestarted, LogCat.PDUPrintDriver);
+            }
+            finally
+            {
+                // Reached on every path, including when an exception is thrown in the loop.
+                var serviceRestarted = m_serviceManipulator.StartService("Spooler", 30, 10);
+                m_logger.LogInfo("Tried to start spooler: " + serviceRestarted, LogCat.PDUPrintDriver);
+            }
 
             m_logger.LogInfo("Returning: " + rs.ToString(), LogCat.PDUPrintDriver);
             return rs;
