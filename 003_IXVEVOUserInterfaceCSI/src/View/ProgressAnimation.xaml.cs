@@ -18,15 +18,31 @@ namespace IXVEVO.UserInterface.CSI.View
         {
             InitializeComponent();
             Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             
             // The System.Timers timer fires on a pool thread every 100 ms.
+            StopTimer();
             timer = new Timer(100);
             timer.Elapsed += OnTimerElapsed;
             timer.Start();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            StopTimer();
+        }
+
+        private void StopTimer()
+        {
+            if (timer == null) return;
+            timer.Stop();
+            timer.Elapsed -= OnTimerElapsed;
+            timer.Dispose();
+            timer = null;
         }
 
         private void OnTimerElapsed(object sender, ElapsedEventArgs e)
