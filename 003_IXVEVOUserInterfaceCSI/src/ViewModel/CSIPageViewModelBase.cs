@@ -941,7 +941,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                                 if (discoveredDevices.Count == 1)
                                 {
                                     // found something, set device info
-                                    Logger.LogVerbose("IM.DiscoverySelection: HardwareAddress : " + InstallManager.DiscoverySelection.HardwareAddress, LogCat.UI, LogVerb.Debug);
+                                    Logger.LogVerbose("IM.DiscoverySelection: HardwareAddress : " + InstallManager.DiscoverySelection?.HardwareAddress, LogCat.UI, LogVerb.Debug);
                                     InstallManager.NetworkDeviceToInstall = discoveredDevices[0];
                                     Logger.LogVerbose("IM.NetworkDeviceToInstall: HardwareAddress : " + InstallManager.NetworkDeviceToInstall.HardwareAddress, LogCat.UI, LogVerb.Debug);
                                     NextPage = "DisconnectUSBPage";
