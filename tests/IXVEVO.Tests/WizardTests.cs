@@ -75,6 +75,30 @@ namespace IXVEVO.Tests
         }
 
         /// <summary>
+        /// A warning shows the error page with Next on and Cancel off, and Next goes on with the flow;
+        /// an error raised later shows that page with Cancel on and Next off.
+        /// </summary>
+        [Fact]
+        public void AnErrorAfterAWarningIsShownAsAnError()
+        {
+            CSIViewModel wizard = ReLaunchedWizard();
+            ((ReLaunchPageViewModel)wizard.CurrentPage).RadioBonusPackSelected(true);
+            wizard.GoToNextPage();
+            wizard.CurrentPage.RaisePropertyChanged("UserWarning");
+            Assert.Equal("ErrorPage", wizard.CurrentPage.PageName);
+            Assert.True(wizard.IsNextEnabled);
+            Assert.False(wizard.IsCancelEnabled);
+
+            wizard.GoToNextPage();
+            Assert.Equal("PreparingToInstallPage", wizard.CurrentPage.PageName);
+            wizard.CurrentPage.RaisePropertyChanged("ErrorPage");
+
+            Assert.Equal("ErrorPage", wizard.CurrentPage.PageName);
+            Assert.False(wizard.IsNextEnabled);
+            Assert.True(wizard.IsCancelEnabled);
+        }
+
+        /// <summary>
         /// The wireless reconfiguration's discovery finds the installed printer; its page opens the
         /// configured help, searches again, and a stopped search ends on the same page.
         /// </summary>

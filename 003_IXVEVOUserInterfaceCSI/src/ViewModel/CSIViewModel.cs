@@ -53,8 +53,8 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         private bool m_isHelpEnabled;
         /// <summary>
         /// Starts true so the first WaitOnDisconnect keeps waiting until a timer tick has checked
-        /// the USB state at least once. It is written only by DisconnectUSBDevice and the
-        /// DisconnectUSBOverlay handler.
+        /// the USB state at least once. It is written by DisconnectUSBDevice, the
+        /// DisconnectUSBOverlay handler and OnRequestCancel.
         /// </summary>
         private bool m_disconnectingUSB = true;
         private bool m_isSkipConnectUSBSelected;
@@ -2134,8 +2134,9 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                     // warning overrides below therefore need their own LoadPage to reach the
                     // buttons.
                     CurrentPage = m_pages[pageName];
-                    // Once a UserWarning event sets UserWarningDetected, only the constructor
-                    // clears it in this class, so later calls here apply the same overrides.
+                    // Once a UserWarning event sets UserWarningDetected, only the constructor and
+                    // an "ErrorPage" event clear it in this class, so other calls here apply the
+                    // same overrides.
                     // nextPage comes from the page being left, so Next on the error page resumes
                     // the interrupted flow.
                     if (UserWarningDetected)
@@ -2284,7 +2285,12 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                     // ErrorCleanup is set after the move. DisconnectUSBDevice reads it, so error
                     // cleanup waits for USB removal even in a relaunch.
                     case "ErrorPage":
+                        UserWarningDetected = false;
                         MoveToOtherPage(m_errorpageString);
+                        // An earlier warning left Next on and Cancel off on this same page.
+                        CurrentPage.HasNextEnabled = false;
+                        CurrentPage.HasCancelEnabled = true;
+                        LoadPage();
                         RaisePropertyChanged("CurrentPage");
                         ErrorCleanup = true;
                         break;
@@ -2570,12 +2576,13 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
             }
 
             // From this method's view cleanup is synchronous. It waits for USB removal, starts
-            // Cleanup(true), then polls IsCleanupComplete every 500 ms with no timeout. If an
-            // earlier wait already set m_disconnectingUSB to false, WaitOnDisconnect returns at
-            // once without waiting for a tick.
+            // Cleanup(true), then polls IsCleanupComplete every 500 ms with no timeout.
+            // m_disconnectingUSB is set again first, so the wait lasts until a tick has checked
+            // the device.
             if (AllowCleanup())
             {
                 // Check for device connected on USB - Give user ample time to get device disconnected
+                m_disconnectingUSB = true;
                 WaitOnDisconnect();
 
                 ViewModelLogger.LogVerbose("We're in an InstallPhase we want to run Cleanup for.", LogCat.UI, LogVerb.Informational);
