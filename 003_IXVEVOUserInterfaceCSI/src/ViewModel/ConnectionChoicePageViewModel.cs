@@ -18,10 +18,14 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         private string m_messageText;
 
         /// <summary>
-        /// One flag backs ValidIPAddress, ValidHostName, ValidHardwareAddress, ValidField and
-        /// NetworkDetected; setting any of them changes what all of them read.
+        /// Backs ValidField; ValidIPAddress, ValidHostName, ValidHardwareAddress and
+        /// NetworkDetected each have their own flag.
         /// </summary>
-        private bool m_validated;
+        private bool m_validated = true;
+        private bool m_validIP = true;
+        private bool m_validHost = true;
+        private bool m_validMac = true;
+        private bool m_networkDetected = true;
         private bool m_directSupported;
         private bool m_wiredSupported;
         private bool m_wirelessSupported;
@@ -269,35 +273,34 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         }
 
         /// <summary>
-        /// Reads the shared flag, so it reports the last validity set by any of the flag
-        /// properties.
+        /// Reads its own flag, so it reports only the validity of the IP input.
         /// </summary>
         public bool ValidIPAddress
         {
-            get { return m_validated; }
+            get { return m_validIP; }
             set
             {
-                m_validated = value;
+                m_validIP = value;
                 RaisePropertyChanged("ValidIPAddress");
             }
         }
 
         public bool ValidHostName
         {
-            get { return m_validated; }
+            get { return m_validHost; }
             set
             {
-                m_validated = value;
+                m_validHost = value;
                 RaisePropertyChanged("ValidHostName");
             }
         }
 
         public bool ValidHardwareAddress
         {
-            get { return m_validated; }
+            get { return m_validMac; }
             set
             {
-                m_validated = value;
+                m_validMac = value;
                 RaisePropertyChanged("ValidHardwareAddress");
             }
         }
@@ -314,10 +317,10 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
         public bool NetworkDetected
         {
-            get { return m_validated; }
+            get { return m_networkDetected; }
             set
             {
-                m_validated = value;
+                m_networkDetected = value;
                 RaisePropertyChanged("NetworkDetected");
             }
         }
@@ -483,8 +486,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 InstallManager.DiscoverySelection = m_discoveryInit;
             }
 
-            // Each case writes the shared valid flag, so the last check decides what every Valid
-            // property reads.
+            // Each case writes its own valid flag and ValidField, which IsValid reads.
             switch (m_currentDiscoverySelection)
             {
                 case DeviceDiscoveryType.All:
@@ -493,13 +495,13 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                     break;
                 case DeviceDiscoveryType.IP:
                 case DeviceDiscoveryType.IPv6:
-                    ValidIPAddress = validateIP();
+                    ValidField = ValidIPAddress = validateIP();
                     break;
                 case DeviceDiscoveryType.Hostname:
-                    ValidHostName = validateHost();
+                    ValidField = ValidHostName = validateHost();
                     break;
                 case DeviceDiscoveryType.MacAddress:
-                    ValidHardwareAddress = validateMac();
+                    ValidField = ValidHardwareAddress = validateMac();
                     break;
                 default:
                     break;
