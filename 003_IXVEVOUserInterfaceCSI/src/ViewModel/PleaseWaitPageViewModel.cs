@@ -286,6 +286,9 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
                 discoveryRetries++;
 
+                if ((discoveryRetries <= MaxDiscoveryRetries) && (discoveredWifiList.Count == 0))
+                    Thread.Sleep(2000);
+
             } while ((discoveryRetries <= MaxDiscoveryRetries) && (discoveredWifiList.Count == 0));
 
 
