@@ -239,9 +239,9 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 }
             }
 
-            // Reading DiscoveredNetworks refills the same collection instance. Its default view,
-            // and so the sort, survives the refill.
-            ICollectionView dataView = CollectionViewSource.GetDefaultView(DiscoveredNetworks);
+            // The field is read, not DiscoveredNetworks, whose getter would refill the list and
+            // reset the selection. The default view, and so the sort, survives later refills.
+            ICollectionView dataView = CollectionViewSource.GetDefaultView(m_discoveredNetworks);
 
             if (dataView != null)
             {
