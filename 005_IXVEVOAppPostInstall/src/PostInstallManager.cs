@@ -541,6 +541,7 @@ namespace IXVEVO.App.PostInstall
         //*********************
         private void ProcessCommandLaunchActionItem(LaunchActionItem item)
         {
+            string originalCommandOptions = item.CommandOptions;
             if (item.CommandAppendDefaultParams)
             {
                 AppendDefaultParams(item);
@@ -564,6 +565,7 @@ namespace IXVEVO.App.PostInstall
                                 + ", arguments = " + item.CommandOptions,
                                 LogCat.PostInstallApp);
             m_processStart.Setup(item.CommandPath, item.Command, item.CommandOptions);
+            item.CommandOptions = originalCommandOptions;
         }
 
         //*********************

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using IXVEVO.App.PostInstall;
 using IXVEVO.App.PostInstall.Startup;
 using Xunit;
 
@@ -42,8 +43,27 @@ namespace IXVEVO.Tests
             Assert.Equal(expected, RunPostInstall(installData));
         }
 
-        /// <summary>Runs the post-install step on the install data; returns the record of the commands it ran.</summary>
-        static string[] RunPostInstall(string installData)
+        [Fact]
+        public void ACommandLaunchedAgainGetsItsInstallDataParametersOnce()
+        {
+            string[] record = RunPostInstall(Path.Combine(s_examples, "InstallData.Network.xml"), startup =>
+            {
+                var manager = startup.Container.Resolve<IPostInstallManager>();
+                var item = manager.AutomaticLaunchActionItems[0];
+                item.CommandAppendInstallDataParams = true;
+                manager.LaunchItem(item, false, true);
+                manager.LaunchItem(item, false, true);
+            });
+
+            Assert.StartsWith("ran PrinterSetupCheck -ConnectionType=", record[2]);
+            Assert.Equal(record[2], record[3]);
+        }
+
+        /// <summary>
+        /// Runs the post-install step on the install data, then the given launches; returns the
+        /// record of the commands it ran.
+        /// </summary>
+        static string[] RunPostInstall(string installData, Action<AppStartup> launchAfterwards = null)
         {
             // The commands write to a folder of their own, named in the config; the process-wide
             // IXVEVO_HOST_STATE is left to the tests that read the stand-in PC's record.
@@ -57,6 +77,7 @@ namespace IXVEVO.Tests
             startup.AppMutex.MutexName = Guid.NewGuid().ToString("B");
             startup.ContainerInitializers.Add(new WindowsHost.WindowsHostInitializer());
             startup.Main(new[] { "-installData=" + installData, "-InstallerConfigFileName=" + config });
+            launchAfterwards?.Invoke(startup);
 
             string record = Path.Combine(state, "record.log");
             return File.Exists(record) ? File.ReadAllLines(record).Select(l => l.TrimEnd()).ToArray() : new string[0];
