@@ -142,7 +142,7 @@ namespace IXVEVO.PDUObjects.CSI
 
             // If the DomainName property of the discovered printer was specified we should append it
             // to the hostname.
-            if (!string.IsNullOrEmpty(discoveredPrinter.DomainName))
+            if (!string.IsNullOrEmpty(discoveredPrinter.DomainName) && !string.IsNullOrEmpty(hostName))
             {
                 m_logger.LogInfo("DomainName specified in the discovered printer: " + discoveredPrinter.DomainName, LogCat.INSTALLER);
                 m_logger.LogInfo("DomainName will be appended to HostName: " + hostName, LogCat.INSTALLER);
