@@ -246,11 +246,13 @@ namespace IXVEVO.DeviceCommunication.CSI
                 m_logger.LogInfo("Port: " + m_exclusiveUSBPortBackup, LogCat.JCL);
                 m_logger.LogInfo("Key: " + m_exclusiveUSBKey, LogCat.JCL);
                 // The lock is released against the saved plain port name, not the bracketed
-                // m_port. m_port keeps its bracketed value after release.
+                // m_port. m_port returns to the plain port name once the release succeeds.
                 bool lockReleased = m_ledmObjectManager.ReleaseExclusiveUSBLock(m_exclusiveUSBPortBackup, m_exclusiveUSBKey);
                 if (lockReleased)
                 {
                     m_logger.LogInfo("Exclusive USB lock released.", LogCat.JCL);
+                    m_port = m_exclusiveUSBPortBackup;
+                    m_ledmObjectManager.DeviceAddress = m_port;
                     // The flag is cleared only when the device confirms the release, so a failed
                     // release can be tried again.
                     m_exclusiveAccess = false;
@@ -398,7 +400,7 @@ namespace IXVEVO.DeviceCommunication.CSI
                             {
                                 // A null or empty network list gives an empty result. Networks
                                 // that map to null are left out.
-                                if (wirelessNetworks.WifiNetwork.Length > 0)
+                                if ((null != wirelessNetworks.WifiNetwork) && (wirelessNetworks.WifiNetwork.Length > 0))
                                 {
                                     for (int networkIndex = 0; networkIndex < wirelessNetworks.WifiNetwork.Length; networkIndex++)
                                     {
@@ -463,7 +465,7 @@ namespace IXVEVO.DeviceCommunication.CSI
 
                             if (null != wirelessNetworks)
                             {
-                                if (wirelessNetworks.WifiNetwork.Length > 0)
+                                if ((null != wirelessNetworks.WifiNetwork) && (wirelessNetworks.WifiNetwork.Length > 0))
                                 {
                                     for (int networkIndex = 0; networkIndex < wirelessNetworks.WifiNetwork.Length; networkIndex++)
                                     {
