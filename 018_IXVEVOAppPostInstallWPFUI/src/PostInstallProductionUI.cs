@@ -46,6 +46,7 @@ namespace IXVEVO.App.PostInstall.WPFUI
             {
                 // thread is UI thread
                 Application.Current.Shutdown();
+                return;
             }
             else
             {
