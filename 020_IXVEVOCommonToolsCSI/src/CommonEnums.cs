@@ -210,7 +210,7 @@ namespace IXVEVO.CommonTools.CSI
         [HPLocalizationLanguageTypeAttr(1063, "lt", "ltww")]Lithuanian,
         [HPLocalizationLanguageTypeAttr(1044, "no", "noww")]Norwegian,
         [HPLocalizationLanguageTypeAttr(1045, "pl", "plww")]Polish,
-        [HPLocalizationLanguageTypeAttr(1046, "pt", "arww")]Portuguese,
+        [HPLocalizationLanguageTypeAttr(1046, "pt", "ptww")]Portuguese,
         [HPLocalizationLanguageTypeAttr(1048, "ro", "roww")]Romanian,
         [HPLocalizationLanguageTypeAttr(1049, "ru", "ruww")]Russian,
         [HPLocalizationLanguageTypeAttr(3098, "sr", "srww")]Serbian,
