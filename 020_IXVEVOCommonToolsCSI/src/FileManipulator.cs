@@ -139,11 +139,10 @@ namespace IXVEVO.CommonTools.CSI
 		{
 			string fullDirectoriesToRemove = Path.GetFullPath(directoryToRemove);
 			bool result = false;
-			// The length check uses the full path, but the command is built from the path as
-			// passed, which may be relative.
+			// The length check and the command both use the full path.
 			if (DirectoryIsNotRootLength(fullDirectoriesToRemove))
 			{
-				result = m_registryManipulator.CreateRunOnceEntry("HP_" + Guid.NewGuid(), String.Format(m_rmDirCmdStringFormat, directoryToRemove));				
+				result = m_registryManipulator.CreateRunOnceEntry("HP_" + Guid.NewGuid(), String.Format(m_rmDirCmdStringFormat, fullDirectoriesToRemove));				
 			}
 			return result;
 		}
@@ -156,7 +155,7 @@ namespace IXVEVO.CommonTools.CSI
 			{
 				var entryKeyName = "HP_" + Guid.NewGuid();
 				var cmds = new System.Collections.Generic.Dictionary<string, string>();
-				cmds.Add("HP_0000", String.Format(m_rmDirCmdStringFormat, directoryToRemove));
+				cmds.Add("HP_0000", String.Format(m_rmDirCmdStringFormat, fullDirectoriesToRemove));
 				result = m_registryManipulator.CreateRunOnceExEntry(entryKeyName, cmds);
 			}
 			return result;
