@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace IXVEVO.CommonTools.CSI
 {
@@ -10,6 +11,7 @@ namespace IXVEVO.CommonTools.CSI
     {
         private Process m_process;
         private ILogger m_logger;
+        private Task<string> m_errorTask;
         public ProcessStartInfo PSI { get; set; }
 
 
@@ -77,16 +79,27 @@ namespace IXVEVO.CommonTools.CSI
             // keeps them in step.
             if (PSI == null) throw new System.ApplicationException("Process Start Info not initialized (need to run setup before Start).");
             m_process.StartInfo = PSI;
+            m_errorTask = null;
             m_process.Start();
         }
 
         public string GetOutput()
         {
+            if (m_errorTask == null && m_process.StartInfo.RedirectStandardError)
+            {
+                m_errorTask = m_process.StandardError.ReadToEndAsync();
+            }
             return m_process.StandardOutput.ReadToEnd();
         }
 
         public string GetError()
         {
+            if (m_errorTask != null)
+            {
+                string error = m_errorTask.Result;
+                m_errorTask = Task.FromResult(string.Empty);
+                return error;
+            }
             return m_process.StandardError.ReadToEnd();
         }
 
