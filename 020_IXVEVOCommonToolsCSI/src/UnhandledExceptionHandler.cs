@@ -82,6 +82,11 @@ namespace IXVEVO.CommonTools.CSI
       #region Private Methods
       private void OnUnhandledException(object sender, UnhandledExceptionEventArgs ex)
       {
+         // An exception already handled and thrown onward by HandleException is not handled again.
+         if (ReferenceEquals(ex.ExceptionObject, m_handledException))
+         {
+            return;
+         }
          HandleException((Exception)ex.ExceptionObject);
       }
 
@@ -189,6 +194,7 @@ namespace IXVEVO.CommonTools.CSI
          }
          
          // Using "throw ex" resets the stack trace of the exception as it is thrown onward.
+         m_handledException = ex;
          throw ex;
       }
       #endregion
@@ -260,6 +266,7 @@ namespace IXVEVO.CommonTools.CSI
 
       readonly MessageBoxStrings m_messageBoxStrings = new MessageBoxStrings();
       private readonly ILogger m_logger;
+      private Exception m_handledException;
       #endregion
    }
 }
