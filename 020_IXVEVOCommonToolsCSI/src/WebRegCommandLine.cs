@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using IXVEVO.CommonTools.CSI;
 
 namespace IXVEVO.CommonTools.CSI
@@ -183,12 +184,12 @@ namespace IXVEVO.CommonTools.CSI
                     m_logger.LogInfo("   FwRevision Parameter = " + commandLineItem.CommandLineParameter + " \"" + queryData.FwRevision.Value + "\"", LogCat.PDUEngine);
                     // The date is always formatted as M/d/yyyy; for example 3 July 2015 becomes
                     // 7/3/2015.
-                    arguments += commandLineItem.CommandLineParameter + " \"" + queryData.FwRevision.Value.ToString("M/d/yyyy") + "\" ";
+                    arguments += commandLineItem.CommandLineParameter + " \"" + queryData.FwRevision.Value.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + "\" ";
                   }
                   else
                   {
                     m_logger.LogInfo("   FwRevision Parameter = " + commandLineItem.CommandLineParameter + " " + queryData.FwRevision.Value, LogCat.PDUEngine);
-                    arguments += commandLineItem.CommandLineParameter + " " + queryData.FwRevision.Value.ToString("M/d/yyyy") + " ";
+                    arguments += commandLineItem.CommandLineParameter + " " + queryData.FwRevision.Value.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " ";
                   }
                 }
                 break;
