@@ -501,8 +501,8 @@ namespace IXVEVO.InstallConfig.CSI
                 m_installationInfo.EulaLaunchItem = new LaunchActionItem();
                 m_installationInfo.EulaLaunchItem.FileName = " ";
 
-                m_installationInfo.FiViSpiInfoLaunchItem = new LaunchActionItem();
-                m_installationInfo.FiViSpiInfoLaunchItem.FileName = " ";
+                m_installationInfo.PrivacyInfoLaunchItem = new LaunchActionItem();
+                m_installationInfo.PrivacyInfoLaunchItem.FileName = " ";
 
                 m_installationInfo.InternetInfoLaunchItem = new LaunchActionItem();
                 m_installationInfo.InternetInfoLaunchItem.FileName = " ";
@@ -525,16 +525,16 @@ namespace IXVEVO.InstallConfig.CSI
                         }
                     }
 
-                    if (installerConfigXML.cfgInstallationInfo.LocalizedContent.FiViSpyInfo.IsNotNull())
+                    if (installerConfigXML.cfgInstallationInfo.LocalizedContent.PrivacyInfo.IsNotNull())
                     {
-                        if (installerConfigXML.cfgInstallationInfo.LocalizedContent.FiViSpyInfo.cfgLaunchActionItem.IsNotNull())
+                        if (installerConfigXML.cfgInstallationInfo.LocalizedContent.PrivacyInfo.cfgLaunchActionItem.IsNotNull())
                         {
-                            cfgLaunchActionItem cfgLaunchItem = installerConfigXML.cfgInstallationInfo.LocalizedContent.FiViSpyInfo.cfgLaunchActionItem;
+                            cfgLaunchActionItem cfgLaunchItem = installerConfigXML.cfgInstallationInfo.LocalizedContent.PrivacyInfo.cfgLaunchActionItem;
 
-                            m_installationInfo.FiViSpiInfoLaunchItem.Name = cfgLaunchItem.Name;
-                            m_installationInfo.FiViSpiInfoLaunchItem.ActionType = LaunchActionItemType.File;
-                            m_installationInfo.FiViSpiInfoLaunchItem.FileName = this.ConstructLaunchItemFileName(cfgLaunchItem);
-                            m_logger.LogInfo("Using FiViSpiInfo Filename: " + m_installationInfo.FiViSpiInfoLaunchItem.FileName, LogCat.InstallConfig);
+                            m_installationInfo.PrivacyInfoLaunchItem.Name = cfgLaunchItem.Name;
+                            m_installationInfo.PrivacyInfoLaunchItem.ActionType = LaunchActionItemType.File;
+                            m_installationInfo.PrivacyInfoLaunchItem.FileName = this.ConstructLaunchItemFileName(cfgLaunchItem);
+                            m_logger.LogInfo("Using PrivacyInfo Filename: " + m_installationInfo.PrivacyInfoLaunchItem.FileName, LogCat.InstallConfig);
                         }
                     }
 

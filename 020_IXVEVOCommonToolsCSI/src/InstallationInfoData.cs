@@ -61,8 +61,8 @@ namespace IXVEVO.CommonTools.CSI
         /// <summary>  Gets or sets the eula launch item. </summary>
         public LaunchActionItem EulaLaunchItem { get; set; }
 
-        /// <summary>  Gets or sets the fi vi spi info launch item. </summary>
-        public LaunchActionItem FiViSpiInfoLaunchItem { get; set; }
+        /// <summary>  Gets or sets the privacy info launch item. </summary>
+        public LaunchActionItem PrivacyInfoLaunchItem { get; set; }
 
         /// <summary>  Gets or sets the internet info launch item. </summary>
         public LaunchActionItem InternetInfoLaunchItem { get; set; }

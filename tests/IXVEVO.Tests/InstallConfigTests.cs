@@ -50,7 +50,7 @@ namespace IXVEVO.Tests
             Assert.Contains(config.PDUItems, p => p.Name == "Printer Software");
             // The agree page's EULA, privacy and internet-usage links show these files' text.
             var info = config.InstallationInfo;
-            foreach (var item in new[] { info.EulaLaunchItem, info.FiViSpiInfoLaunchItem, info.InternetInfoLaunchItem })
+            foreach (var item in new[] { info.EulaLaunchItem, info.PrivacyInfoLaunchItem, info.InternetInfoLaunchItem })
             {
                 Assert.NotEmpty(File.ReadAllText(item.FileName).Trim());
             }

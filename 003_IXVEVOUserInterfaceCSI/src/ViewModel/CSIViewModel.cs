@@ -606,7 +606,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 MoreOptionsPageViewModel moreoptions = ViewModelServiceLocator.GetInstance<MoreOptionsPageViewModel>();
                 EULAPageViewModel eula = ViewModelServiceLocator.GetInstance<EULAPageViewModel>();
                 InternetConnectionUsagePageViewModel internetconnectionusage = ViewModelServiceLocator.GetInstance<InternetConnectionUsagePageViewModel>();
-                FiViSpyInfoPageViewModel fivispyinfo = ViewModelServiceLocator.GetInstance<FiViSpyInfoPageViewModel>();
+                PrivacyInfoPageViewModel privacyinfo = ViewModelServiceLocator.GetInstance<PrivacyInfoPageViewModel>();
 
                 // Default Install Options page.
                 InstallOptionsPageViewModel defaultOptions = ViewModelServiceLocator.GetInstance<InstallOptionsPageViewModel>();
@@ -646,7 +646,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 // These pages have no next page, so Next cannot leave them.
                 AddPage(eula, null);
                 AddPage(internetconnectionusage, null);
-                AddPage(fivispyinfo, null);
+                AddPage(privacyinfo, null);
 
                 m_navigationPageString = AddPage(navigationpage, m_exitPageString);
                 m_installMoreSoftwarePageString = AddPage(ViewModelServiceLocator.GetInstance<InstallMoreSoftwarePageViewModel>(), m_exitPageString);
@@ -673,7 +673,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
                 EULAPageViewModel eula = ViewModelServiceLocator.GetInstance<EULAPageViewModel>();
                 InternetConnectionUsagePageViewModel internetconnectionusage = ViewModelServiceLocator.GetInstance<InternetConnectionUsagePageViewModel>();
-                FiViSpyInfoPageViewModel fivispyinfo = ViewModelServiceLocator.GetInstance<FiViSpyInfoPageViewModel>();
+                PrivacyInfoPageViewModel privacyinfo = ViewModelServiceLocator.GetInstance<PrivacyInfoPageViewModel>();
 
                 SystemChecksPageViewModel systemchecks = ViewModelServiceLocator.GetInstance<SystemChecksPageViewModel>();
                 SoftwareToInstallPageViewModel softwaretoinstall = ViewModelServiceLocator.GetInstance<SoftwareToInstallPageViewModel>();
@@ -709,7 +709,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 AddPage(moreoptions, m_exitPageString);
                 AddPage(eula, null);
                 AddPage(internetconnectionusage, null);
-                AddPage(fivispyinfo, null);
+                AddPage(privacyinfo, null);
 
                 m_navigationPageString = AddPage(ViewModelServiceLocator.GetInstance<NavigationPageViewModel>(), m_exitPageString);
                 m_installMoreSoftwarePageString = AddPage(ViewModelServiceLocator.GetInstance<InstallMoreSoftwarePageViewModel>(), m_exitPageString);
@@ -788,7 +788,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 MoreOptionsPageViewModel moreoptions = ViewModelServiceLocator.GetInstance<MoreOptionsPageViewModel>();
                 EULAPageViewModel eula = ViewModelServiceLocator.GetInstance<EULAPageViewModel>();
                 InternetConnectionUsagePageViewModel internetconnectionusage = ViewModelServiceLocator.GetInstance<InternetConnectionUsagePageViewModel>();
-                FiViSpyInfoPageViewModel fivispyinfo = ViewModelServiceLocator.GetInstance<FiViSpyInfoPageViewModel>();
+                PrivacyInfoPageViewModel privacyinfo = ViewModelServiceLocator.GetInstance<PrivacyInfoPageViewModel>();
                 RebootNowPageViewModel rebootnow = ViewModelServiceLocator.GetInstance<RebootNowPageViewModel>();
 
                 m_connAnotherDevStartPageString = systemchecks.PageName;
@@ -818,7 +818,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 AddPage(moreoptions, m_exitPageString);
                 AddPage(eula, null);
                 AddPage(internetconnectionusage, null);
-                AddPage(fivispyinfo, null);
+                AddPage(privacyinfo, null);
 
                 m_navigationPageString = AddPage(ViewModelServiceLocator.GetInstance<NavigationPageViewModel>(), m_exitPageString);
                 m_installMoreSoftwarePageString = AddPage(ViewModelServiceLocator.GetInstance<InstallMoreSoftwarePageViewModel>(), m_exitPageString);
@@ -875,7 +875,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
                 MoreOptionsPageViewModel moreoptions = ViewModelServiceLocator.GetInstance<MoreOptionsPageViewModel>();
                 EULAPageViewModel eula = ViewModelServiceLocator.GetInstance<EULAPageViewModel>();
-                FiViSpyInfoPageViewModel fivispyinfo = ViewModelServiceLocator.GetInstance<FiViSpyInfoPageViewModel>();
+                PrivacyInfoPageViewModel privacyinfo = ViewModelServiceLocator.GetInstance<PrivacyInfoPageViewModel>();
                 RebootNowPageViewModel rebootnow = ViewModelServiceLocator.GetInstance<RebootNowPageViewModel>();
 
                 m_reconfigureWirelessDevStartPageString = systemchecks.PageName;
@@ -904,7 +904,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 AddPage(installcomplete, m_exitPageString);
                 AddPage(moreoptions, m_exitPageString);
                 AddPage(eula, null);
-                AddPage(fivispyinfo, null);
+                AddPage(privacyinfo, null);
 
                 m_navigationPageString = AddPage(ViewModelServiceLocator.GetInstance<NavigationPageViewModel>(), m_exitPageString);
                 m_installMoreSoftwarePageString = AddPage(ViewModelServiceLocator.GetInstance<InstallMoreSoftwarePageViewModel>(), m_exitPageString);

@@ -79,12 +79,12 @@ namespace IXVEVO.XMLSchemaObjects.CSI
     public class cfgInstallationInfoLocalizedContent
     {
         private cfgLaunchActionItemContainer eULAField;
-        private cfgLaunchActionItemContainer fiViSpyInfoField;
+        private cfgLaunchActionItemContainer privacyInfoField;
         private cfgLaunchActionItemContainer internetInfoField;
         private cfgLaunchActionItemContainer prepareToInstallContentField;
 
         public cfgLaunchActionItemContainer EULA { get { return this.eULAField; } set { this.eULAField = value; } }
-        public cfgLaunchActionItemContainer FiViSpyInfo { get { return this.fiViSpyInfoField; } set { this.fiViSpyInfoField = value; } }
+        public cfgLaunchActionItemContainer PrivacyInfo { get { return this.privacyInfoField; } set { this.privacyInfoField = value; } }
         public cfgLaunchActionItemContainer InternetInfo { get { return this.internetInfoField; } set { this.internetInfoField = value; } }
         public cfgLaunchActionItemContainer PrepareToInstallContent { get { return this.prepareToInstallContentField; } set { this.prepareToInstallContentField = value; } }
     }

@@ -4,14 +4,14 @@ using System.Windows.Input;
 namespace IXVEVO.UserInterface.CSI.View
 {
     /// <summary>
-    /// Interaction logic for FiViSpyInfoPageView.xaml
+    /// Interaction logic for PrivacyInfoPageView.xaml
     /// </summary>
-    public partial class FiViSpyInfoPageView : UserControl
+    public partial class PrivacyInfoPageView : UserControl
     {
         /// <summary>
         /// Only loads the XAML; the key handling below is the sole code-behind logic.
         /// </summary>
-        public FiViSpyInfoPageView()
+        public PrivacyInfoPageView()
         {
             InitializeComponent();
         }
@@ -21,7 +21,7 @@ namespace IXVEVO.UserInterface.CSI.View
         /// Every key except arrows, Home, End, Page Up, Page Down and Tab is swallowed, so the text
         /// can be scrolled and tabbed out of but not edited.
         /// </summary>
-        private void rtbFiViSpy_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void rtbPrivacy_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Emulate Page Up and Page Down
             if ( (e.Key != Key.Down) && 
@@ -41,10 +41,10 @@ namespace IXVEVO.UserInterface.CSI.View
             switch(e.Key)
             {
                 case Key.Down:
-                    this.rtbFiViSpy.PageDown();
+                    this.rtbPrivacy.PageDown();
                     break;
                 case Key.Up:
-                    this.rtbFiViSpy.PageUp();
+                    this.rtbPrivacy.PageUp();
                     break;
             }
         }

@@ -23,16 +23,16 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
     /// <summary>
     /// Information page. Next is hidden, so the user leaves through Back or the navigation buttons.
     /// </summary>
-    public class FiViSpyInfoPageViewModel : CSIPageViewModelBase
+    public class PrivacyInfoPageViewModel : CSIPageViewModelBase
     {
-        public FiViSpyInfoPageViewModel()
+        public PrivacyInfoPageViewModel()
         {
             //To allow interaction with the RichTextBox we need HasBackEnabled TRUE or
             //else the RichTextBox will throw an exception if you try to scroll it down.
             this.HasBackEnabled = true;
             this.NavigationButtonToHighlight = "InstallSoftware";
             this.NextButtonFunction = ButtonFunctionType.Hidden;
-            m_pageName = "FiViSpyInfoPage";
+            m_pageName = "PrivacyInfoPage";
             this.AllowMoveToNavigationPage = true;
         }
 
@@ -59,16 +59,16 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
 
         /// <summary>
         /// Handles the OnLoaded Event for the RichText Control so we can load our
-        /// FiViSpy information into it.
+        /// privacy information into it.
         /// </summary>
         /// <param name="eventArgs"></param>
-        public void LoadFiViSpyInfo(RoutedEventArgs eventArgs)
+        public void LoadPrivacyInfo(RoutedEventArgs eventArgs)
         {
             RichTextBox richText = eventArgs.Source as RichTextBox;
 
             if (richText != null)
             {
-                LoadFile(InstallManager.InstallationInfo.FiViSpiInfoLaunchItem.FileName, richText);
+                LoadFile(InstallManager.InstallationInfo.PrivacyInfoLaunchItem.FileName, richText);
             }
             else
             {
