@@ -186,7 +186,7 @@ namespace IXVEVO.InstallConfig.CSI {
         private string arpPublisher;
 
         /// <summary>
-        /// Command for starting DIFxkfml
+        /// Command for starting difxapi.dll
         /// </summary>
         private string dIFxCommand;
 
@@ -427,7 +427,7 @@ namespace IXVEVO.InstallConfig.CSI {
         public string ARPPublisher { get { return this.arpPublisher; } set { this.arpPublisher = value; } }
 
         /// <summary>
-        /// Command for starting DIFxkfml
+        /// Command for starting difxapi.dll
         /// </summary>
         public string DIFxCommand { get { return this.dIFxCommand; } set { this.dIFxCommand = value; } }
 

@@ -148,8 +148,8 @@ namespace IXVEVO.ConnectManager.CSI
 			WLAN_INTERFACE_INFO_LIST retval = new WLAN_INTERFACE_INFO_LIST();
 			if(m_clientHandle != IntPtr.Zero)
 			{
-                var x = NativeWifi.Wlan.WlanEnumInterfaces(m_clientHandle, m_reservedIntPtrZero, out ppInterfaceList);
-                if(x == ERROR_SUCCESS)
+                var result = NativeWifi.Wlan.WlanEnumInterfaces(m_clientHandle, m_reservedIntPtrZero, out ppInterfaceList);
+                if(result == ERROR_SUCCESS)
 				{
 					retval = new WLAN_INTERFACE_INFO_LIST(ppInterfaceList);
 				}
@@ -171,13 +171,13 @@ namespace IXVEVO.ConnectManager.CSI
 
 			if(m_clientHandle != IntPtr.Zero)
 			{
-                NativeWifi.Wlan.WlanGetAvailableNetworkFlags cremHammer = new NativeWifi.Wlan.WlanGetAvailableNetworkFlags();
+                NativeWifi.Wlan.WlanGetAvailableNetworkFlags flags = new NativeWifi.Wlan.WlanGetAvailableNetworkFlags();
                 // No flags are requested.
-                cremHammer = 0;
-                var x = NativeWifi.Wlan.WlanGetAvailableNetworkList(m_clientHandle, interfaceGuid, cremHammer, m_reservedIntPtrZero, out ppAvailableNetworkList);
+                flags = 0;
+                var result = NativeWifi.Wlan.WlanGetAvailableNetworkList(m_clientHandle, interfaceGuid, flags, m_reservedIntPtrZero, out ppAvailableNetworkList);
 						// The list is copied into managed structs before the native buffer is
 						// freed on the next line.
-						if (x == ERROR_SUCCESS) retval = new WLAN_AVAILABLE_NETWORK_LIST(ppAvailableNetworkList);
+						if (result == ERROR_SUCCESS) retval = new WLAN_AVAILABLE_NETWORK_LIST(ppAvailableNetworkList);
                 NativeWifi.Wlan.WlanFreeMemory(ppAvailableNetworkList);
             }
 

@@ -496,7 +496,7 @@ namespace IXVEVO.ConnectManager.CSI
         //-------------------------------------------------------------------------
         #region Public Methods
         /// <summary>
-        /// Initialize the quaveren state.
+        /// Initialize the connection manager state.
         /// </summary>
         /// <returns>ReturnStatusType</returns>
         public ReturnStatusType Initialize()
@@ -546,7 +546,7 @@ namespace IXVEVO.ConnectManager.CSI
         }
 
         /// <summary>
-        /// Starts the quaveren state.
+        /// Starts the connection manager state.
         /// </summary>
         /// <param name="sdiSdkLoggingLevel">The default level of logging for the SDK.</param>
         /// <returns>ReturnStatusType</returns>
@@ -600,7 +600,7 @@ namespace IXVEVO.ConnectManager.CSI
         }
 
         /// <summary>
-        /// Shuts the quaveren state.
+        /// Shuts the connection manager state.
         /// </summary>
         /// <returns>ReturnStatusType</returns>
         public ReturnStatusType Shutdown()
