@@ -1605,8 +1605,8 @@ namespace IXVEVO.PDUObjects.CSI
             // fails at once.
             switch (removePrinterDriverReturnValue)
             {
-                case 0:
-                case 1797:
+                case PrintUIDLLErrorCodes.ERROR_SUCCESS:
+                case PrintUIDLLErrorCodes.ERROR_UNKNOWN_PRINTER_DRIVER:
                     m_logger.LogInfo("Successfully removed print driver.", LogCat.SETUP);
                     returnValue = ReturnStatusType.SUCCESS;
                     break;
@@ -1614,7 +1614,7 @@ namespace IXVEVO.PDUObjects.CSI
                 // For 3001 there is exactly one retry: wait 5 seconds, restart the Spooler (30
                 // tries, 20 seconds each), then remove the driver again. A second 3001 or any
                 // other code gives GENERAL_ERROR.
-                case 3001:
+                case PrintUIDLLErrorCodes.ERROR_PRINTER_DRIVER_IN_USE:
                     System.Threading.Thread.Sleep(5000);
                     
                     m_logger.LogInfo("Going to restart the spooler and try to delete driver again....", LogCat.SETUP);
@@ -1626,13 +1626,13 @@ namespace IXVEVO.PDUObjects.CSI
                         
                         switch (removePrinterDriverReturnValue)
                         {
-                            case 0:
-                            case 1797:
+                            case PrintUIDLLErrorCodes.ERROR_SUCCESS:
+                            case PrintUIDLLErrorCodes.ERROR_UNKNOWN_PRINTER_DRIVER:
                                 m_logger.LogInfo("Successfully removed print driver.", LogCat.SETUP);
                                 returnValue = ReturnStatusType.SUCCESS;
                                 break;
 
-                            case 3001:
+                            case PrintUIDLLErrorCodes.ERROR_PRINTER_DRIVER_IN_USE:
                                 m_logger.LogError("Still unable to delete the driver b/c it is still in use.", LogCat.SETUP);
                                 returnValue = ReturnStatusType.GENERAL_ERROR;
                                 break;

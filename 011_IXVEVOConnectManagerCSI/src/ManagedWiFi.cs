@@ -232,7 +232,7 @@ namespace IXVEVO.ConnectManager.CSI
 
                 m_logger.LogInfo("WlanScan returned " + result, CommonTools.CSI.LogCat.ConnectWireless);
 
-				if(result==0)
+				if(result==ERROR_SUCCESS)
 					return(true);
 				else
 				{

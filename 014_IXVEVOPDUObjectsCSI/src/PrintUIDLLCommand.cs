@@ -79,7 +79,7 @@ namespace IXVEVO.PDUObjects.CSI
                     {
                         m_logger.LogInfo("Executing: " + commandParams, LogCat.PDUTools);
                         printUIDLLReturnValue = m_printUIAPI.PrintUIEntry(commandParams);
-                        if (printUIDLLReturnValue.Equals(0))
+                        if (printUIDLLReturnValue.Equals(PrintUIDLLErrorCodes.ERROR_SUCCESS))
                         {
                             returnValue = ReturnStatusType.FinishedSuccess;
                         }
@@ -302,7 +302,7 @@ namespace IXVEVO.PDUObjects.CSI
                     System.Threading.Thread.Sleep(SleepDelayBeforeRetry);
 
                     int printUIDLLreturnValue = m_printUIAPI.PrintUIEntry(commandParams);
-                    if (printUIDLLreturnValue.Equals(0))
+                    if (printUIDLLreturnValue.Equals(PrintUIDLLErrorCodes.ERROR_SUCCESS))
                     {
                         returnValue = ReturnStatusType.FinishedSuccess;
                     }
