@@ -676,7 +676,7 @@ namespace IXVEVO.PDUObjects.CSI
 				ret = ReturnStatusType.FinishedFailError;
 			} 
             
-            #region Cleanup Hack for SC #44071
+            #region Cleanup of empty program group folders
             // Remove the program group folder if it is left empty, and then
             // the parent folder if that is left empty too.
             
