@@ -503,7 +503,7 @@ namespace IXVEVO.ConnectManager.CSI
             // out with ToString before the next SDK call overwrites the buffer.
             System.Text.StringBuilder buffer = new System.Text.StringBuilder((int)uBufSize);
 
-            int numDiscardedPrinters = 0;
+            int numAddedPrinters = 0;
             for (int j = 0; j < numDiscovered; j++)
             {
                 
@@ -672,14 +672,12 @@ namespace IXVEVO.ConnectManager.CSI
              
 
                     foundPrinterList.Add(foundPrinter);
-                    // Despite its name, this counts the printers that were added, and that count
-                    // is what the log below reports.
-                    numDiscardedPrinters++;
+                    numAddedPrinters++;
                 } // end if we printer is compatible...
 
             }
 
-            m_logger.LogInfo("GetDiscoveredDevices completed, found " + numDiscardedPrinters.ToString() + " devices.", LogCat.Network);
+            m_logger.LogInfo("GetDiscoveredDevices completed, found " + numAddedPrinters.ToString() + " devices.", LogCat.Network);
 
             return foundPrinterList;
 

@@ -217,7 +217,7 @@ namespace IXVEVO.PDUObjects.CSI
 			// The start value is FinishedFailNotError, so if no PDU has any PrepareToInstall
 			// actions the method returns that status, not success.
 			ReturnStatusType ret = ReturnStatusType.FinishedFailNotError;
-            bool criticalErrorFound = false;
+            bool nonCriticalErrorFound = false;
             
             try
             {
@@ -304,10 +304,9 @@ namespace IXVEVO.PDUObjects.CSI
 									
                                     m_logger.LogInfo("Error encountered processing Prepare-to-Install action in Non-Critical PDU.", LogCat.PDUObject);
 									m_logger.LogInfo("FailWarning will being returned after other actions have finished.", LogCat.PDUObject);
-									// Despite its name, this flag marks a non-critical failure. At
-									// the end it turns the result into FinishedFailNotError, even
+									// At the end this flag turns the result into FinishedFailNotError, even
 									// over a critical FinishedFailError or an exception.
-									criticalErrorFound = true;
+									nonCriticalErrorFound = true;
 								}
 								
 							}
@@ -328,7 +327,7 @@ namespace IXVEVO.PDUObjects.CSI
 				ret = ReturnStatusType.FinishedFailError;
 			} 
 
-			if(criticalErrorFound == true)
+			if(nonCriticalErrorFound == true)
 			{
 				ret = ReturnStatusType.FinishedFailNotError;
 			}
