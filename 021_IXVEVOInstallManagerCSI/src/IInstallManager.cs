@@ -82,7 +82,7 @@ namespace IXVEVO.InstallManager.CSI
         bool DoesDeviceHaveWireless { get; }
         bool IsEthernetCableConnected { get; }
         bool IsDeviceAssociatedWithWifiNetwork { get; }
-        List<WiFiNetworkArchitecture> CashedDiscoveredWifiList { get; set; }
+        List<WiFiNetworkArchitecture> CachedDiscoveredWifiList { get; set; }
         WiFiNetworkArchitecture CurrentWiFiNetwork { get; }
         WiFiNetworkArchitecture SelectedWifiNetwork { get; set; }
         List<WirelessVSACode> VsaCodes { get; set; }

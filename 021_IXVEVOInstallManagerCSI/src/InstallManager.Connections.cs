@@ -320,7 +320,7 @@ namespace IXVEVO.InstallManager.CSI
         public bool DoesDeviceHaveWireless { get { return m_connectionManager.DoesDeviceHaveWireless; } }
         public bool IsEthernetCableConnected { get { return m_connectionManager.IsEthernetCableConnected; } }
         public bool IsDeviceAssociatedWithWifiNetwork { get { return m_connectionManager.IsDeviceAssociatedWithWifiNetwork; } }
-        public List<WiFiNetworkArchitecture> CashedDiscoveredWifiList { get; set; }
+        public List<WiFiNetworkArchitecture> CachedDiscoveredWifiList { get; set; }
         public WiFiNetworkArchitecture CurrentWiFiNetwork { get; private set; }
         public WiFiNetworkArchitecture SelectedWifiNetwork { get; set; }
         public List<WirelessVSACode> VsaCodes { get; set; }

@@ -409,7 +409,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                 discoveredWifiListAreSupported.AddRange(discoveredWifiListAreNotSupported);
             }
 
-            InstallManager.CashedDiscoveredWifiList = discoveredWifiListAreSupported;
+            InstallManager.CachedDiscoveredWifiList = discoveredWifiListAreSupported;
 
             CurrentPercentage = 60;
             RaisePropertyChanged("CurrentPercentage");

@@ -146,7 +146,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
         {
             m_discoveredNetworks.Clear();
 
-            foreach (var w in InstallManager.CashedDiscoveredWifiList)
+            foreach (var w in InstallManager.CachedDiscoveredWifiList)
             {
                 m_discoveredNetworks.Add(w);
             }
