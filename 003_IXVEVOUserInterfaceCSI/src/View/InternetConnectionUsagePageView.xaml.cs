@@ -4,7 +4,7 @@ using System.Windows.Input;
 namespace IXVEVO.UserInterface.CSI.View
 {
     /// <summary>
-    /// Interaction logic for InternetConnectionUsagePage.xaml
+    /// Interaction logic for InternetConnectionUsagePageView.xaml
     /// </summary>
     public partial class InternetConnectionUsagePageView : UserControl
     {
