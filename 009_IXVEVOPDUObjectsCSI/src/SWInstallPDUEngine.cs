@@ -1587,7 +1587,7 @@ namespace IXVEVO.PDUObjects.CSI
 			m_logger.LogInfo("Calling processStart.Start()...", LogCat.PDUObject);
 			//Need to remove the trailing space from the command line,
 			//or it won't work.
-			if (((object)arguments).IsNotNull() && arguments.EndsWith(" ")) 
+			if (arguments.IsNotNull() && arguments.EndsWith(" ")) 
 			{
 				arguments = arguments.Remove(arguments.Length-1);
 			}

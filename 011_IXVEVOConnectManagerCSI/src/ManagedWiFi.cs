@@ -931,7 +931,7 @@ namespace IXVEVO.ConnectManager.CSI
 
                     // The profile XML is passed as a native string pointer, and only the XML is
                     // copied into unmanaged memory.
-                    IntPtr profilePtr = Marshal.StringToHGlobalAuto((String)profileXML);
+                    IntPtr profilePtr = Marshal.StringToHGlobalAuto(profileXML);
 
                     // Overwrite is always false, so storing a profile whose name already exists
                     // fails rather than replacing it.
@@ -957,7 +957,7 @@ namespace IXVEVO.ConnectManager.CSI
                 int reasonCodeLen = 200;
                  // build a string with 200 spaces
                 String reasonCodeStr = new string(' ', reasonCodeLen);
-              IntPtr reasonCodeStrPtr = Marshal.StringToHGlobalAuto((String)reasonCodeStr);
+              IntPtr reasonCodeStrPtr = Marshal.StringToHGlobalAuto(reasonCodeStr);
               result = WlanReasonCodeToString(reasonCode, reasonCodeLen, reasonCodeStrPtr, IntPtr.Zero);
 
               // The message is read from the same buffer before it is freed on the next line.

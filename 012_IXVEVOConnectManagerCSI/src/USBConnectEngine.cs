@@ -1445,7 +1445,7 @@ namespace IXVEVO.ConnectManager.CSI
                 // Example: with an install thread timeout of 300 seconds and 60 percent, the wait
                 // is 300 * 60 / 100 = 180 seconds; integer division truncates, so 1 second gives
                 // 0.
-                waitTimeSeconds = (uint) (((int) m_installerConfig.InstallationInfo.ThreadTimeoutSeconds*m_percentOfThreadTimeoutToWait)/100);
+                waitTimeSeconds = (uint) ((m_installerConfig.InstallationInfo.ThreadTimeoutSeconds*m_percentOfThreadTimeoutToWait)/100);
             }
             if (m_numWaitCyclesAfterPnPComplete.Equals(0))
             {
