@@ -171,9 +171,8 @@ namespace IXVEVO.ConnectManager.CSI
 
 			if(m_clientHandle != IntPtr.Zero)
 			{
-                NativeWifi.Wlan.WlanGetAvailableNetworkFlags flags = new NativeWifi.Wlan.WlanGetAvailableNetworkFlags();
                 // No flags are requested.
-                flags = 0;
+                NativeWifi.Wlan.WlanGetAvailableNetworkFlags flags = 0;
                 var result = NativeWifi.Wlan.WlanGetAvailableNetworkList(m_clientHandle, interfaceGuid, flags, m_reservedIntPtrZero, out ppAvailableNetworkList);
 						// The list is copied into managed structs before the native buffer is
 						// freed on the next line.

@@ -581,11 +581,9 @@ namespace IXVEVO.ConnectManager.CSI
             // Default logging for the SDK based on parent logger.
             if (null != m_networkConnection)
             {
-                var retval1 = new ReturnStatusType();
-                retval1 = ReturnStatusType.Failure;
                 // The logging level result is not used, so a failure here does not change the
                 // startup status.
-                retval1 = m_networkConnection.SdiSdkSetLoggingLevel(sdiSdkLoggingLevel);
+                m_networkConnection.SdiSdkSetLoggingLevel(sdiSdkLoggingLevel);
             }
 
             // Status stays Failure when there is no network engine, so a session without one is
