@@ -1,5 +1,5 @@
 // Stand-in for the Managed Wifi API's NativeWifi.Wlan: P/Invoke declarations over the Windows
-// Native Wifi API (wlanapi.dll) and the structs/enums it returns, only those 011 ManagedWiFi.cs uses.
+// Native Wifi API (wlanapi.dll) and the structs/enums it returns, only those ManagedWiFi.cs uses.
 // Layouts follow wlanapi.h / windot11.h; members nobody reads are left out or covered by explicit
 // offsets. All members are public (ManagedWiFi lives in another assembly).
 using System;

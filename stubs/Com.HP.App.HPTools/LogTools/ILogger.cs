@@ -1,5 +1,5 @@
 // Stand-in for the vendor's Com.HP.App.HPTools.LogTools: the logger interface its libraries write
-// to (020 LoggerAdaptor implements it), with only the members the code names.
+// to (CommonTools' LoggerAdaptor implements it), with only the members the code names.
 namespace Com.HP.App.HPTools.LogTools
 {
     /// <summary>Kind of a log message; the callers pass it through without naming a member.</summary>
