@@ -99,6 +99,28 @@ namespace IXVEVO.Tests
         }
 
         /// <summary>
+        /// A Smart Install search by hardware address that finds no printer searches again by the
+        /// printer's IPv4 address.
+        /// </summary>
+        [Fact]
+        public void SmartInstallSearchByHardwareAddressRetriesByIPv4Address()
+        {
+            CSIViewModel wizard = ReLaunchedWizard();
+            IInstallManager installManager = wizard.ViewModelInstallManager;
+            installManager.ConnectionState.SetState(ConnectionStatusType.USBSmartInstallDevice);
+            installManager.DiscoverySelection = new DeviceDiscoverySelection
+                { DiscoverySelectionType = DeviceDiscoveryType.MAC, HardwareAddress = "00:1B:3C:00:00:99", IPv4Address = "192.0.2.21" };
+            ((CSIPageViewModelBase)wizard.CurrentPage).SubscribeToInstMgrDiscoveryProgressEvents();
+            installManager.StartNetworkDeviceDiscovery(installManager.NetworkModelFilter, "00:1B:3C:00:00:99", DeviceDiscoveryType.MAC);
+
+            for (int i = 0; i < 300 && installManager.NetworkDeviceToInstall?.IPv4Address != "192.0.2.21"; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal("192.0.2.21", installManager.NetworkDeviceToInstall?.IPv4Address);
+        }
+
+        /// <summary>
         /// The wireless reconfiguration's discovery finds the installed printer; its page opens the
         /// configured help, searches again, and a stopped search ends on the same page.
         /// </summary>

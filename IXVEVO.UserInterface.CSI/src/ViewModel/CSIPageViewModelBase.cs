@@ -985,7 +985,7 @@ namespace IXVEVO.UserInterface.CSI.ViewModel
                                                 // completion of the new pass is heard even if it is
                                                 // raised quickly.
                                                 SubscribeToInstMgrDiscoveryProgressEvents();
-                                                InstallManager.StartNetworkDeviceDiscovery(InstallManager.NetworkModelFilter, InstallManager.DiscoverySelection.HardwareAddress, InstallManager.DiscoverySelection.DiscoverySelectionType);
+                                                InstallManager.StartNetworkDeviceDiscovery(InstallManager.NetworkModelFilter, InstallManager.DiscoverySelection.IPv4Address, InstallManager.DiscoverySelection.DiscoverySelectionType);
                                                 break;
                                             case DeviceDiscoveryType.ProbeIPv4:
                                                 if (IsIPv6Available(InstallManager.DiscoverySelection.IPv6Address))
