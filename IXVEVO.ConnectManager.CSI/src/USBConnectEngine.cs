@@ -42,6 +42,7 @@ namespace IXVEVO.ConnectManager.CSI
         private List<string> m_usbPnPDeviceID = new List<string>();
         private ManagementEventWatcher m_USBPluginWatcher = null;
         private EventWaitHandle m_stopEvent = null;
+        private readonly object m_stopEventLock = new object(); // the wait thread closes m_stopEvent while others may set it
         private bool m_listeningForPnPStart = false;
         private bool m_listeningForPnPComplete = false;
         private bool m_pnpDidNotComplete = false;
@@ -161,8 +162,7 @@ namespace IXVEVO.ConnectManager.CSI
                 returnValue = StopListeningForPnPConnectDisconnect();
             }
             StopThreadWatchDogTimer();
-            // Only m_pnpDidNotComplete is reset; lists, counters and first-check flags keep their
-            // values into the next session.
+            // The session's flags, lists and counters are reset for the next ListenForPnPEvents.
             ResetMemberVariables();
 
             return returnValue;
@@ -273,6 +273,7 @@ namespace IXVEVO.ConnectManager.CSI
             if (m_listeningForPnPComplete == true)
             {
                 m_listeningForPnPComplete = false;
+                lock (m_stopEventLock)
                 if (m_stopEvent.IsNotNull())
                 {
                     returnValue = ReturnStatusType.FinishedSuccess;
@@ -1082,11 +1083,14 @@ namespace IXVEVO.ConnectManager.CSI
             }
 
             // Stop being able to use the handle.
-            // Setting it to null ensures that an exception will be thrown if someone
-            // tries to use it afterwards.
-            m_stopEvent.Reset();
-            m_stopEvent.Close();
-            m_stopEvent = null;
+            // Setting it to null under the lock tells those that would set it that the wait is
+            // over.
+            lock (m_stopEventLock)
+            {
+                m_stopEvent.Reset();
+                m_stopEvent.Close();
+                m_stopEvent = null;
+            }
 
             finishEvent.Reset();
             finishEvent.Close();
@@ -1427,6 +1431,20 @@ namespace IXVEVO.ConnectManager.CSI
             IsPnPStarted = false;
             IsPnPCompleted = false;
             m_insertedDevice.Clear();
+            // The device nodes, counters and first-check flags of a session start afresh, so the
+            // next ListenForPnPEvents finds its device again. New lists are assigned rather than
+            // cleared, as a listener thread still ending may be reading the old ones.
+            m_firstDevNodeCheck = true;
+            m_firstCycleAfterWaitTime = true;
+            m_deviceIDList = new List<string>();
+            m_devNodeListAtStart = new List<string>();
+            m_ourGoodDevNodes = new List<string>();
+            m_ourBadDevNodes = new List<string>();
+            m_ourDevice = string.Empty;
+            m_foundParbID = string.Empty;
+            m_ourDevicesDevNodes = 0;
+            m_ourDevicesDevNodesMax = 0;
+            m_numWaitCyclesAfterPnPComplete = 0;
         }
         private void SetStopEventIfPrinterFound()
         {
@@ -1452,8 +1470,8 @@ namespace IXVEVO.ConnectManager.CSI
                 m_logger.LogInfo("We need to wait a while before starting to check to see if the Printer Instance got created.", LogCat.USB);
                 m_logger.LogInfo("  Wait time = " + waitTimeSeconds + " seconds.", LogCat.USB);
                 // The deadline is fixed only on the first cycle after PnP stops running, because
-                // the counter is zero only then and is never reset; later cycles compare against
-                // the same deadline instead of pushing it forward.
+                // the counter is zero only then and is reset only when listening stops; later
+                // cycles compare against the same deadline instead of pushing it forward.
                 m_startCheckingForDeviceInstanceTime = DateTime.Now.AddSeconds(waitTimeSeconds);
                 m_logger.LogInfo("  Polling for printer instance will start after: " + m_startCheckingForDeviceInstanceTime, LogCat.USB);
             }
@@ -1479,8 +1497,12 @@ namespace IXVEVO.ConnectManager.CSI
                         m_logger.LogInfo("Setting the Stop event, since the Printer Instance got created.", LogCat.USB);
                         // Setting the stop event lets the wait thread exit, which in turn ends the
                         // listening loop; m_pnpDidNotComplete stays false on this path, so
-                        // completion is still fired.
-                        m_stopEvent.Set();
+                        // completion is still fired. A finish event may have ended the wait
+                        // thread, which closes the stop event, so it is set only if still open.
+                        lock (m_stopEventLock)
+                        {
+                            m_stopEvent?.Set();
+                        }
                     }
                     // Re-enumeration is attempted on every poll cycle, including one where the
                     // printer was just found.
